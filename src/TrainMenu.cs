@@ -74,7 +74,7 @@ public class TrainMenu : Menu {
         if(user.team.coins < element.price) {
             return;
         }
-        if(playerData.GetAbility(element.ability) >= 5) {
+        if(playerData.AbilityMaxed(element.ability)) {
             return;
         }
         if(onPlayerUpgrade != null) {

@@ -42,8 +42,8 @@ public class VSMenu : Menu {
     }
 
     public void OnPlayGame() {
-        SceneManager.LoadScene("soccer", LoadSceneMode.Additive);
-        StartCoroutine(CreateGame());
+        GameController.instance.PlayGame(gameData, user);
+        MenuManager.instance.HideLast();
     }
 
     public override int GetHash() {
