@@ -16,7 +16,6 @@ public class Tutorializer : MonoBehaviour {
 
     public List<ControlTriggers.Trigger> allowedTriggers;
     public int sequence;
-    public float endDelay = 3f;
 
     void OnEnable() {
         active = true;
@@ -57,7 +56,8 @@ public class Tutorializer : MonoBehaviour {
     }
 
     IEnumerator EndTutorial() {
-        yield return new WaitForSeconds(endDelay);
+        // The scorers celebrate before the tutorial closes.
+        yield return new WaitForSeconds(3f);
         MenuManager.instance.Show(MenuManager.instance.titleScreen);
         SceneManager.UnloadSceneAsync("Tutorial");
     }
