@@ -102,6 +102,9 @@ namespace UnityEngine
 			return s;
 		}
 
+		/// <summary>Stand-in only: every object of the loaded scenes, in hierarchy order.</summary>
+		public static IEnumerable<GameObject> Objects() { return AllObjects(); }
+
 		internal static IEnumerable<GameObject> AllObjects()
 		{
 			foreach (SceneData s in scenes.ToList())

@@ -76,7 +76,7 @@ namespace UnityEngine
 		public GameObject(string name)
 		{
 			this.name = name;
-			transform = new Transform();
+			transform = new RectTransform(); // a RectTransform serves 3D objects as a Transform
 			transform.gameObject = this;
 			components.Add(transform);
 			sceneData = Engine.SceneForNewObject();

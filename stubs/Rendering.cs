@@ -31,6 +31,7 @@ namespace UnityEngine
 	{
 		public Vector3[] vertices = new Vector3[0];
 		public int[] triangles = new int[0];
+		public Vector3[] normals = new Vector3[0];
 		public void RecalculateNormals() { }
 		public void RecalculateBounds() { }
 	}
@@ -74,8 +75,11 @@ namespace UnityEngine
 		public bool flipX, flipY;
 	}
 
+	public enum LineTextureMode { Stretch, Tile, DistributePerSegment, RepeatPerSegment }
+
 	public class LineRenderer : Renderer
 	{
+		public LineTextureMode textureMode;
 		Vector3[] points = new Vector3[0];
 		public float startWidth = 1f, endWidth = 1f, widthMultiplier = 1f;
 		public Color startColor = Color.white, endColor = Color.white;

@@ -1,0 +1,53 @@
+// What the tests share: a fresh run of the host on its own prefs folder, its command language,
+// and the errors logged during the run (each one a fault).
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public sealed class Run : IDisposable
+{
+	readonly StringWriter log = new StringWriter();
+	readonly TextWriter savedError = Console.Error;
+	public readonly StringWriter output = new StringWriter();
+	public readonly Commands commands;
+	public readonly string prefs;
+
+	public Run(string scene, bool editor = false, string prefsFolder = null)
+	{
+		prefs = prefsFolder ?? Path.Combine(Path.GetTempPath(), "soccer-test-" + Guid.NewGuid().ToString("N"));
+		Console.SetError(log);
+		UnityEngine.Random.InitState(7);
+		Commands.Boot(scene, editor, prefs);
+		commands = new Commands(output);
+	}
+
+	/// <summary>Runs commands, one a line, and returns what they printed.</summary>
+	public string Do(params string[] lines)
+	{
+		output.GetStringBuilder().Clear();
+		foreach (string line in lines)
+		{
+			commands.Execute(line);
+		}
+		return output.ToString();
+	}
+
+	public string[] Errors
+	{
+		get { return log.ToString().Split('\n').Where(l => l.StartsWith("Error")).ToArray(); }
+	}
+
+	public static T Find<T>(string name) where T : Component
+	{
+		return Engine.Objects().Where(g => g.activeInHierarchy && g.name == name).Select(g => g.GetComponent<T>()).First(c => c != null);
+	}
+
+	public void Dispose()
+	{
+		Console.SetError(savedError);
+	}
+}
