@@ -15,7 +15,7 @@ public class ControlPanel : MonoBehaviour {
 	IEnumerator Start () {
 		if (team == null) {
 			yield return new WaitUntil( () => (PitchBuilder.instance.pitch != null));
-			if (PitchBuilder.instance.pitch.variant == SoccerPitch.Variant.Default) {
+			if (PitchBuilder.instance.pitch.variant == SoccerPitch.GameVariants.A) {
 				Show(false);
 				yield break;
 			}

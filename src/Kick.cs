@@ -51,7 +51,7 @@ public class Kick
         this.sender = sender;
         this.receiver = receiver;
         // The stored target is kept inside the playing area.
-        this.target = sender.Pitch().PlayingArea().Clamp(target);
+        this.target = sender.Pitch().PlayingArea().Clamp(target, 0f);
         this.power = power;
         // Loft is decided from the target argument as passed, before the clamp above. Kicks whose
         // distance reaches SoccerPrm.HighPassDistance are lofted.

@@ -153,7 +153,7 @@ public class PitchBuilder : MonoBehaviour {
 	}
 
 	public Deck GetDeck(SoccerTeam.TeamColor color) {
-		if (color == SoccerTeam.TeamColor.blue) {
+		if (color == SoccerTeam.TeamColor.Blue) {
 			return blueDeck;
 		}
 		return redDeck;

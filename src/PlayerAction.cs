@@ -66,7 +66,7 @@ public class PlayerAction
 
     public Vector3 ConvertPoint(Vector3 p)
     {
-        if (ignoreConvert || player.Team().Color() == TeamColor.blue)
+        if (ignoreConvert || player.Team().Color() == SoccerTeam.TeamColor.Blue)
         {
             return p;
         }

@@ -4,7 +4,7 @@ public class PlayerFactory
 {
   public static PlayerBase CreatePlayer(PlayerProperties properties, SoccerTeam team)
     {
-        int identity = team.Color() == PlayerColor.BLUE ? properties.id : (properties.id+1000);
+        int identity = team.Color() == SoccerTeam.TeamColor.Blue ? properties.id : (properties.id+1000);
         switch (properties.role)
         {
             case PlayerRole.GoalKeeper:

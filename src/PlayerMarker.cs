@@ -52,7 +52,7 @@ public class PlayerMarker : MonoBehaviour {
             return;
         }
         Show();
-        if (playMaker.state != AttackPlayMaker.State.None)
+        if (playMaker.state != AttackPlayMaker.State.Off)
         {
             if (playMaker.playerInPossession != null)
             {

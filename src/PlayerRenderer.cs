@@ -93,7 +93,7 @@ public class PlayerRenderer : MonoBehaviour
         marker.enabled = false;
         if (transform.parent.gameObject.GetComponent<PlayerColors>() == null)
         {
-            if (player.Team().Color() == PlayerColor.BLUE)
+            if (player.Team().Color() == SoccerTeam.TeamColor.Blue)
             {
                 color = Color.blue;
             }

@@ -32,7 +32,7 @@ public class PlayerSelect : Menu {
     }
 
     void UpdateState() {
-        user.team.CreateMaterials();
+        user.team.CreateMaterials(true);
         for(int i = 0; i < selectors.Length; i++) {
             selectors[i].team = user.team;
             selectors[i].playerData = teamData.players[i];

@@ -13,7 +13,7 @@ public class Restarter : MonoBehaviour
     private void AfterPauseMenu(PausePopup.Result result)
     {
         MenuManager.instance.pausePopup.onDone -= AfterPauseMenu;
-        if (result == PausePopup.Result.None)
+        if (result == PausePopup.Result.Continue)
         {
             OnContinue();
         }

@@ -12,7 +12,7 @@ public class TeamPose : MonoBehaviour {
 
     public void SetTeam(TeamData team) {
         this.team = team;
-        team.CreateMaterials();
+        team.CreateMaterials(true);
         flagRenderer.sprite = team.flag;
         if(playerColors == null) {
             playerColors = new List<PlayerColors>();
