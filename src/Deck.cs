@@ -52,7 +52,7 @@ public class Deck : MonoBehaviour {
 
   public Dictionary<string, object> ToDict(){
     Dictionary<string, object> dict = new Dictionary<string, object>();
-    foreach (var playerProperties in players) {
+    foreach (var playerProperties in inGamePlayers) {
       dict.Add(playerProperties.player.ID().ToString(), playerProperties.ToDict());
     }
     return dict;

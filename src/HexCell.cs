@@ -55,7 +55,7 @@ public class HexCell : MonoBehaviour
     {
         get
         {
-            Vector3 pointInSquare = new Vector3(Random.Range(-innerRadius, innerRadius), Random.Range(-outerRadius, outerRadius), 0);
+            Vector3 pointInSquare = new Vector3(Random.Range(-innerRadius, innerRadius), 0, Random.Range(-outerRadius, outerRadius));
             return center + pointInSquare;
         }
     }
