@@ -114,6 +114,7 @@ public class StatePlayer : StateSoccer
         animator.SetFloat(X_FIELD_POSITION, player.DistToHomeGoal() / player.Pitch().PlayingArea().Width());
         animator.SetFloat(BALL_X_FIELD_POSITION, Mathf.Abs(player.Pitch().Ball().position.x - player.Team().HomeGoal().Center().x) / player.Pitch().PlayingArea().Width());
         animator.SetBool(ATOMIC, player.GetAtomic());
+        if (player is FieldPlayer) animator.SetBool(DRIBBLE, fieldPlayer.CanDribble());
 
 
 
