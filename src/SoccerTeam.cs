@@ -199,9 +199,10 @@ public class SoccerTeam
                 pitch.ClearActivePass();
                 NextAttack();
             }
-            else if (hadActionSequence && !HasActionSequence())
+            else if ((hadActionSequence || controllingPlayer.Role() == PlayerRole.GoalKeeper) && !HasActionSequence())
             {
-                // The sequence is over and the ball is still ours.
+                // The sequence is over and the ball is still ours, or the keeper holds it (after a
+                // goal) and needs one to put it back in play.
                 NextAttack();
             }
         }
