@@ -62,12 +62,19 @@ public class Commands
 				Engine.Step();
 				break;
 			case "click":
-				if (words.Length < 3)
+				if (words.Length < 2)
 				{
-					output.WriteLine("usage: click <object> <method> [argument]");
+					output.WriteLine("usage: click <object> [<method> [argument]]");
 					break;
 				}
-				Click(words[1], words[2], words.Length > 3 ? string.Join(" ", words.Skip(3)) : null);
+				if (words.Length == 2)
+				{
+					Press(words[1]);
+				}
+				else
+				{
+					Click(words[1], words[2], words.Length > 3 ? string.Join(" ", words.Skip(3)) : null);
+				}
 				Engine.Step();
 				break;
 			case "down":
@@ -131,6 +138,35 @@ public class Commands
 		output.WriteLine("no public method " + methodName + " on " + objectName);
 	}
 
+	/// <summary>A press of the object's Button: runs the listeners the code added to it.</summary>
+	void Press(string objectName)
+	{
+		GameObject target = ActiveObjects().FirstOrDefault(g => g.name == objectName);
+		UnityEngine.UI.Button button = target != null ? target.GetComponent<UnityEngine.UI.Button>() : null;
+		if (button == null)
+		{
+			output.WriteLine("no active button named " + objectName);
+			return;
+		}
+		if (button.interactable)
+		{
+			Logged(button.onClick.Invoke);
+		}
+	}
+
+	/// <summary>Runs an event handler as the engine does: an exception is logged as an error.</summary>
+	static void Logged(Action handler)
+	{
+		try
+		{
+			handler();
+		}
+		catch (Exception e)
+		{
+			Debug.LogException(e);
+		}
+	}
+
 	static object Argument(string text, Type type)
 	{
 		if (type == typeof(string))
@@ -167,19 +203,19 @@ public class Commands
 		if (phase == "down")
 		{
 			dragged = false;
-			triggers.OnPointerDown(data);
+			Logged(() => triggers.OnPointerDown(data));
 		}
 		else if (phase == "drag")
 		{
 			dragged = true;
-			triggers.OnDrag(data);
+			Logged(() => triggers.OnDrag(data));
 		}
 		else
 		{
-			triggers.OnPointerUp(data);
+			Logged(() => triggers.OnPointerUp(data));
 			if (!dragged)
 			{
-				triggers.OnPointerClick(data);
+				Logged(() => triggers.OnPointerClick(data));
 			}
 		}
 	}
