@@ -83,6 +83,10 @@ public class Commands
 				Pointer(words[0], Number(words, 1), Number(words, 2));
 				Engine.Step();
 				break;
+			case "type":
+				Type(words.Length > 1 ? words[1] : "", string.Join(" ", words.Skip(2)));
+				Engine.Step();
+				break;
 			case "screen":
 				Screen();
 				break;
@@ -152,6 +156,19 @@ public class Commands
 		{
 			Logged(button.onClick.Invoke);
 		}
+	}
+
+	/// <summary>Types a text into the InputField on that object, in place of what it held.</summary>
+	void Type(string objectName, string text)
+	{
+		GameObject target = ActiveObjects().FirstOrDefault(g => g.name == objectName);
+		UnityEngine.UI.InputField field = target != null ? target.GetComponent<UnityEngine.UI.InputField>() : null;
+		if (field == null)
+		{
+			output.WriteLine("no active input field named " + objectName);
+			return;
+		}
+		field.text = text;
 	}
 
 	/// <summary>Runs an event handler as the engine does: an exception is logged as an error.</summary>

@@ -41,7 +41,7 @@ namespace UnityEngine
 		/// <summary>Forgets every scene, object, coroutine and clock, as a new run of the player.</summary>
 		public static void Reset()
 		{
-			scenes.Clear();
+			foreach (SceneData s in scenes.ToList()) UnloadScene(s);
 			building = null;
 			pendingStart.Clear();
 			awoken.Clear();

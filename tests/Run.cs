@@ -19,6 +19,8 @@ public sealed class Run : IDisposable
 	public Run(string scene, bool editor = false, string prefsFolder = null)
 	{
 		prefs = prefsFolder ?? Path.Combine(Path.GetTempPath(), "soccer-test-" + Guid.NewGuid().ToString("N"));
+		Console.SetError(TextWriter.Null); // what the last run's objects say as they go is not this run's
+		Engine.Reset();
 		Console.SetError(log);
 		UnityEngine.Random.InitState(7);
 		Commands.Boot(scene, editor, prefs);
