@@ -1,0 +1,243 @@
+// The soccer scene's match UI for attacking, built in code as its Unity scene file would hold it:
+// the field's pointer triggers, the attack play maker with its path painter and pass-range marker,
+// the action renderers and their prefabs, the attack panel (with the playbook editor), the main
+// attack panel with its smart button, the control panel, the player marker and the HUD.
+// Names are the ones the host's click commands use (see README).
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class AttackUI
+{
+	public static void Build(PitchBuilder builder)
+	{
+		GameObject canvas = new GameObject("Canvas");
+
+		// ---- the pitch under the pointer ----
+		FieldTriggers fieldTriggers = Child(canvas, "FieldTriggers").AddComponent<FieldTriggers>();
+
+		// ---- the action renderers and their prefabs ----
+		PlayerActionsRendererFactory renderers = new GameObject("PlayerActionsRendererFactory").AddComponent<PlayerActionsRendererFactory>();
+		renderers.playerPathPrefab = PlayerPathPrefab();
+		renderers.passMarkPrefab = PassMarkPrefab();
+		renderers.defenceInstructionPrefab = DefenceInstructionPrefab();
+
+		// ---- the attack play maker: path painter and the pass-range marker ----
+		GameObject playMakerObject = new GameObject("AttackPlayMaker");
+		AttackPlayMaker playMaker = playMakerObject.AddComponent<AttackPlayMaker>();
+		PathPainter painter = playMakerObject.AddComponent<PathPainter>();
+		painter.fieldTriggers = fieldTriggers;
+		playMaker.fieldTriggers = fieldTriggers;
+		playMaker.pathPainter = painter;
+		GameObject markerObject = Child(playMakerObject, "PassAreaMarker");
+		PassAreaMarker marker = markerObject.AddComponent<PassAreaMarker>();
+		marker.markerSprite = markerObject.AddComponent<SpriteRenderer>();
+		marker.blinkCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.15f, 1f), new Keyframe(0.3f, 0f), new Keyframe(0.45f, 1f), new Keyframe(0.6f, 0f));
+		marker.Clear();
+		playMaker.marker = marker;
+
+		// ---- the marker over the player in control (it follows him before each render) ----
+		GameObject playerMarkerObject = new GameObject("PlayerMarker");
+		PlayerMarker playerMarker = builder.cam.gameObject.AddComponent<PlayerMarker>();
+		playerMarker.spriteRenderer = playerMarkerObject.AddComponent<SpriteRenderer>();
+		playerMarker.target = playerMarkerObject.transform;
+		playerMarker.playMaker = playMaker;
+
+		// ---- the attack panel: the action buttons, Done, the breaks, the playbook editor ----
+		GameObject panelObject = Child(canvas, "AttackPanel");
+		AttackPanel attackPanel = panelObject.AddComponent<AttackPanel>();
+		attackPanel.attackPlayMaker = playMaker;
+		attackPanel.animator = panelObject.AddComponent<Animator>();
+		attackPanel.breaksAnim = Child(panelObject, "Breaks").AddComponent<Animator>();
+		GameObject container = Child(panelObject, "Actions");
+		container.AddComponent<HorizontalLayoutGroup>().spacing = 10f;
+		attackPanel.container = container.transform;
+		attackPanel.buttonPrefab = ActionButtonPrefab();
+		Button(panelObject, "Done", "DONE");
+
+		GameObject editorObject = Child(panelObject, "EditorActionsPanel");
+		EditorActionsPanel editor = editorObject.AddComponent<EditorActionsPanel>();
+		editor.attackPlayMaker = playMaker;
+		editor.inputField = Child(editorObject, "Sequence").AddComponent<InputField>();
+		editor.inputField.text = "0";
+		Button(editorObject, "Minus", "-");
+		Button(editorObject, "Plus", "+");
+		Button(editorObject, "Save", "SAVE");
+		attackPanel.editorPanel = editorObject;
+
+		// ---- the main attack panel: its items show while a sequence plays; the smart button ----
+		GameObject mainObject = Child(canvas, "MainPanelAttack");
+		MainPanelAttack mainPanel = mainObject.AddComponent<MainPanelAttack>();
+		GameObject items = Child(mainObject, "Items");
+		mainPanel.items = items;
+		GameObject selectorObject = Child(items, "ButtonSelector");
+		ButtonSelector selector = selectorObject.AddComponent<ButtonSelector>();
+		ButtonDrawer drawer = selectorObject.AddComponent<ButtonDrawer>();
+		selector.drawer = drawer;
+		selector.pitchBuilder = builder;
+		selector.attackActions = new List<ControlTriggers.Trigger> { ControlTriggers.Trigger.Smart };
+		selector.defenceActions = new List<ControlTriggers.Trigger>();
+		drawer.buttons = new List<ButtonDrawerButton> { DrawerButton(selectorObject, "Smart") };
+		drawer.triggers = new List<ControlTriggers.Trigger> { ControlTriggers.Trigger.Smart };
+		items.SetActive(false);
+
+		// ---- the control panel: the player in control and his action ----
+		GameObject controlObject = Child(canvas, "ControlPanel");
+		ControlPanel controlPanel = controlObject.AddComponent<ControlPanel>();
+		GameObject profileObject = Child(controlObject, "Profile");
+		ProfileButton profile = profileObject.AddComponent<ProfileButton>();
+		profile.image = profileObject.AddComponent<Image>();
+		profile.playerName = Text(profileObject, "PlayerName", "");
+		profile.role = Text(profileObject, "Role", "");
+		profile.shortRole = Text(profileObject, "ShortRole", "");
+		controlPanel.profileButton = profile;
+		controlPanel.actionButton = Button(controlObject, "Action", "");
+		controlPanel.actionButtonText = controlPanel.actionButton.GetComponentInChildren<Text>(true);
+
+		// ---- the HUD: score, time, the teams, the goal and on-screen messages ----
+		GameObject hudObject = Child(canvas, "HUD");
+		HUD hud = hudObject.AddComponent<HUD>();
+		hud.controlPanel = controlPanel;
+		hud.actionsPanel = attackPanel;
+		hud.scoreLeftText = Text(hudObject, "ScoreLeft", "0");
+		hud.scoreRightText = Text(hudObject, "ScoreRight", "0");
+		hud.timeText = Text(hudObject, "Time", "");
+		hud.infinity = Child(hudObject, "Infinity").AddComponent<Image>();
+		hud.infinity.gameObject.SetActive(false);
+		hud.sequenceText = Text(hudObject, "SequenceName", "");
+		hud.goalPanelAnimator = Child(hudObject, "GoalPanel").AddComponent<Animator>();
+		hud.OnScreenMessagesAnimator = Child(hudObject, "OnScreenMessages").AddComponent<Animator>();
+		hud.playerHUDTeam = HUDTeam(hudObject, "PlayerTeam", builder.cam);
+		hud.opponentHUDTeam = HUDTeam(hudObject, "OpponentTeam", builder.cam);
+	}
+
+	// ---- prefabs ----
+
+	/// <summary>A run or dribble: the line, its arrow head and its two end points.</summary>
+	static GameObject PlayerPathPrefab()
+	{
+		GameObject root = GameObject.CreatePrefab("PlayerPath");
+		PlayerPathRenderer renderer = root.AddComponent<PlayerPathRenderer>();
+		renderer.line = root.AddComponent<LineRenderer>();
+		renderer.line.sharedMaterial = Blank();
+		renderer.possessionColor = Color.yellow;
+		renderer.noPossessionColor = Color.white;
+		renderer.possessionColorGrad = Flat(Color.yellow);
+		renderer.noPossessionColorGrad = Flat(Color.white);
+		renderer.headRenderer = Child(root, "Head").AddComponent<SpriteRenderer>();
+		renderer.head = renderer.headRenderer.transform;
+		renderer.startPointRenderer = Child(root, "StartPoint").AddComponent<SpriteRenderer>();
+		renderer.startPoint = renderer.startPointRenderer.transform;
+		renderer.endPointRenderer = Child(root, "EndPoint").AddComponent<SpriteRenderer>();
+		renderer.endPoint = renderer.endPointRenderer.transform;
+		return root;
+	}
+
+	/// <summary>A pass: its line (arched for a high kick, with a shadow) and the target's mark.</summary>
+	static GameObject PassMarkPrefab()
+	{
+		GameObject root = GameObject.CreatePrefab("PassMark");
+		PassMarkRenderer renderer = root.AddComponent<PassMarkRenderer>();
+		renderer.sprite = root.AddComponent<SpriteRenderer>();
+		renderer.line = Child(root, "Line").AddComponent<LineRenderer>();
+		renderer.shadowLine = Child(root, "Shadow").AddComponent<LineRenderer>();
+		renderer.kickhead = Child(root, "KickHead").transform;
+		renderer.possession = Color.yellow;
+		renderer.noPossession = Color.white;
+		renderer.passLineMaterial = Blank();
+		renderer.goalKickLineMaterial = Blank();
+		renderer.line.sharedMaterial = renderer.passLineMaterial;
+		renderer.shadowLine.sharedMaterial = Blank();
+		return root;
+	}
+
+	/// <summary>A defensive mark: a line from the player to his target and the target's mark.</summary>
+	static GameObject DefenceInstructionPrefab()
+	{
+		GameObject root = GameObject.CreatePrefab("DefenceInstruction");
+		DefenceInstructionRenderer renderer = root.AddComponent<DefenceInstructionRenderer>();
+		renderer.graphics = Child(root, "Graphics").AddComponent<SpriteRenderer>();
+		renderer.line = root.AddComponent<LineRenderer>();
+		renderer.line.positionCount = 2;
+		renderer.line.sharedMaterial = Blank();
+		return root;
+	}
+
+	/// <summary>One action in the attack panel's list; a click on it undoes the last action.</summary>
+	static GameObject ActionButtonPrefab()
+	{
+		GameObject root = GameObject.CreatePrefab("ActionButton");
+		PlayerActionButton button = root.AddComponent<PlayerActionButton>();
+		button.image = root.AddComponent<Image>();
+		root.AddComponent<Button>();
+		button.dribbleSprite = new Sprite { name = "Dribble" };
+		button.passSprite = new Sprite { name = "Pass" };
+		button.kickSprite = new Sprite { name = "Kick" };
+		button.runSprite = new Sprite { name = "Run" };
+		button.defendSprite = new Sprite { name = "Defend" };
+		return root;
+	}
+
+	// ---- parts ----
+
+	static ButtonDrawerButton DrawerButton(GameObject parent, string name)
+	{
+		GameObject g = Child(parent, name);
+		ButtonDrawerButton button = g.AddComponent<ButtonDrawerButton>();
+		button.image = g.AddComponent<Image>();
+		button.button = g.AddComponent<Button>();
+		button.text = Text(g, "Text", "");
+		return button;
+	}
+
+	static HUDTeam HUDTeam(GameObject parent, string name, Camera cam)
+	{
+		GameObject g = Child(parent, name);
+		HUDTeam team = g.AddComponent<HUDTeam>();
+		team.canvasGroup = g.AddComponent<CanvasGroup>();
+		team.teamIcon = Child(g, "Icon").AddComponent<Image>();
+		team.teamName = Text(g, "Name", "");
+		// seen while the camera shows the whole pitch, gone once it closes in on play
+		team.startFade = 27f;
+		team.endFade = 20f;
+		team.cam = cam;
+		return team;
+	}
+
+	static Button Button(GameObject parent, string name, string label)
+	{
+		GameObject g = Child(parent, name);
+		g.AddComponent<Image>();
+		Button button = g.AddComponent<Button>();
+		Text(g, "Text", label);
+		return button;
+	}
+
+	static Text Text(GameObject parent, string name, string text)
+	{
+		Text t = Child(parent, name).AddComponent<Text>();
+		t.text = text;
+		return t;
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject g = new GameObject(name);
+		g.transform.SetParent(parent.transform, false);
+		return g;
+	}
+
+	static Gradient Flat(Color color)
+	{
+		Gradient gradient = new Gradient();
+		gradient.SetKeys(
+			new[] { new GradientColorKey(color, 0f), new GradientColorKey(color, 1f) },
+			new[] { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) });
+		return gradient;
+	}
+
+	static Material Blank()
+	{
+		return new Material(Shader.Find("Standard"));
+	}
+}
