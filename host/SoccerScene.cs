@@ -40,7 +40,6 @@ public static class SoccerScene
 		GameObject benchObject = HexCellObject("Bench");
 		benchObject.transform.position = new Vector3(0f, 0f, -HalfWidth - 5f);
 		HexCell bench = benchObject.GetComponent<HexCell>();
-		bench.id = 18;
 		bench.outerRadius = 4.5f;
 		benchObject.transform.localScale = Vector3.one * bench.outerRadius;
 		grid.bench = bench;
