@@ -12,7 +12,7 @@ public static class SoccerScene
 	const float HalfWidth = FieldHeight * 0.5f;
 
 	// The goals: the mouth's width and height, the net's depth; the walls' thickness and height.
-	const float GoalWidth = 10f;
+	const float GoalWidth = 12f;
 	const float GoalHeight = 4f;
 	const float GoalDepth = 3f;
 	const float WallThickness = 2f;
@@ -167,7 +167,7 @@ public static class SoccerScene
 		prm.PlayerInTargetRange = 1f;
 		prm.PlayerKickingDistance = 1.5f;
 		prm.PlayerKickFrequency = 1f;
-		prm.playerRadius = 0.8f;
+		prm.playerRadius = 0.6f;
 		prm.PlayerComfortZone = 6f;
 		prm.MinChaseDistance = 10f;
 		prm.KeeperMaxDistanceFromGoal = 12f;
@@ -206,7 +206,7 @@ public static class SoccerScene
 		// kicks (ball speeds in m/s)
 		prm.MaxDribbleForce = 6f;
 		prm.MaxDribbleForceSprint = 7.5f;
-		prm.MaxShootingForce = 25f;
+		prm.MaxShootingForce = 30f;
 		prm.MaxPassingForce = 18f;
 		prm.PlayerKickingAccuracy = 0.97f;
 		prm.NumAttemptsToFindValidStrike = 5;
@@ -285,7 +285,7 @@ public static class SoccerScene
 		GameObject root = GameObject.CreatePrefab("Ball");
 		Rigidbody body = root.AddComponent<Rigidbody>();
 		body.mass = 0.45f;
-		body.drag = 0.6f;
+		body.drag = 0.4f;
 		SphereCollider sphere = root.AddComponent<SphereCollider>();
 		sphere.radius = BallRadius;
 		sphere.sharedMaterial = new PhysicMaterial { name = "Ball", dynamicFriction = 0.5f, staticFriction = 0.5f, bounciness = 0.5f };
