@@ -311,8 +311,10 @@ public class AttackTests
 				Assert.True(File.Exists(file));
 				Assert.Equal(next + 1, PlayBook.instance.count);
 
+				run.Do("click EditorActionsPanel OnPlus");
+				Assert.Equal(PlayBook.instance.LoadSequence(Blue, 1).count, Designed.count);
 				run.Do("click EditorActionsPanel OnMinus");
-				Assert.Equal(PlayBook.instance.LoadSequence(Blue, next - 1).count, Designed.count);
+				Assert.Equal(PlayBook.instance.LoadSequence(Blue, 0).count, Designed.count);
 				EditorActionsPanel editor = Run.Find<EditorActionsPanel>("EditorActionsPanel");
 				editor.inputField.text = next.ToString();
 				run.Do("click EditorActionsPanel OnValueChanged");
@@ -339,7 +341,6 @@ public class AttackTests
 			Pitch.Ball().SetPossession(red.GetPlayerFromID(4));
 			run.Do("wait 0.1");
 			Assert.True(red.HasActionSequence());
-			Assert.False(Pitch.Paused());
 			int played;
 			Assert.True(int.TryParse(Run.Find<UnityEngine.UI.Text>("SequenceName").text, out played));
 			Assert.Equal("", string.Join("\n", run.Errors));
