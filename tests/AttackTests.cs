@@ -44,7 +44,7 @@ public class AttackTests
 		{
 			run.Do("wait 0.25");
 		}
-		if (!Pitch.GameOn()) Pitch.SetGameOn(); // TEMP
+		Assert.True(Pitch.GameOn(), "the match has not kicked off");
 	}
 
 	static void Tap(Run run, Vector3 at)
