@@ -260,10 +260,9 @@ public static class SoccerScene
 		HexCell cell = g.AddComponent<HexCell>();
 		cell.normalMaterial = Blank();
 		cell.highlightMaterial = Blank();
-		MeshRenderer hex = Child(g, "Hex").AddComponent<MeshRenderer>();
-		hex.gameObject.AddComponent<MeshFilter>().mesh = new Mesh();
-		hex.sharedMaterial = cell.normalMaterial;
-		cell.graphics = hex;
+		g.AddComponent<MeshFilter>().mesh = new Mesh();
+		cell.graphics = g.AddComponent<MeshRenderer>();
+		cell.graphics.sharedMaterial = cell.normalMaterial;
 		// the coordinates label is a debugging aid, hidden
 		GameObject label = Child(g, "Label");
 		cell.text = label.AddComponent<TextMesh>();
@@ -374,19 +373,17 @@ public static class SoccerScene
 
 		GameObject rendererObject = Child(root, "Renderer");
 		PlayerRenderer renderer = rendererObject.AddComponent<PlayerRenderer>();
+		// the look until the player's data gives his own (PlayerRenderer.SetGraphicsPrefab)
 		GameObject graphics = Child(rendererObject, "Graphics");
 		graphics.AddComponent<Animator>();
-		MeshRenderer body = Child(graphics, "torso").AddComponent<MeshRenderer>();
-		body.sharedMaterial = Blank();
 		renderer.graphics = graphics.transform;
-		renderer.shirtRenderers = new Renderer[] { body };
+		renderer.shirtRenderers = new Renderer[0];
 		renderer.marker = Child(rendererObject, "Marker", new Vector3(0f, 0.2f, 0f)).AddComponent<SpriteRenderer>();
 		renderer.stateText = Child(rendererObject, "StateText", new Vector3(0f, 0f, 2f)).AddComponent<TextMesh>();
 		renderer.idText = Child(rendererObject, "IdText", new Vector3(0f, 0f, -2f)).AddComponent<TextMesh>();
 
 		GameObject meter = Child(rendererObject, "StaminaMeter", new Vector3(0f, 0.5f, -1.2f));
 		StaminaMeter stamina = meter.AddComponent<StaminaMeter>();
-		Child(meter, "Back").AddComponent<SpriteRenderer>();
 		GameObject green = Child(meter, "Green");
 		green.AddComponent<SpriteRenderer>();
 		green.transform.localScale = new Vector3(0.2f, 1.5f, 1f);

@@ -82,33 +82,22 @@ public static class Teams
 	}
 
 	/// <summary>
-	/// A player's look as a prefab: placeholder body parts (names with "torso" and "sleeve" are
-	/// the shirt), a PlayerMapper that says which parts take which team colour, and the Animator
-	/// that PlayerRenderer drives.
+	/// A player's look as a prefab: a placeholder body (a name with "torso" marks the shirt), a
+	/// PlayerMapper that gives it the team's first colour, and the Animator that PlayerRenderer
+	/// drives.
 	/// </summary>
 	public static GameObject GraphicsPrefab(string name)
 	{
 		GameObject root = GameObject.CreatePrefab(name);
-		Animator animator = root.AddComponent<Animator>();
-		animator.updateMode = AnimatorUpdateMode.Normal;
+		root.AddComponent<Animator>();
 		PlayerMapper mapper = root.AddComponent<PlayerMapper>();
-		MeshRenderer torso = Part(root, "torso");
-		MeshRenderer sleeves = Part(root, "sleeves");
-		MeshRenderer shorts = Part(root, "shorts");
+		MeshRenderer torso = Part<MeshRenderer>(root, "torso");
+		torso.gameObject.AddComponent<MeshFilter>().mesh = new Mesh();
+		torso.sharedMaterial = new Material(Shader.Find("Standard"));
 		mapper.color1 = new Renderer[] { torso };
-		mapper.color2 = new Renderer[] { sleeves };
-		mapper.color3 = new Renderer[] { shorts };
-		mapper.frontSprite = Part<SpriteRenderer>(root, "front");
-		mapper.backSprite = Part<SpriteRenderer>(root, "back");
+		mapper.color2 = new Renderer[0];
+		mapper.color3 = new Renderer[0];
 		return root;
-	}
-
-	static MeshRenderer Part(GameObject root, string name)
-	{
-		MeshRenderer r = Part<MeshRenderer>(root, name);
-		r.gameObject.AddComponent<MeshFilter>().mesh = new Mesh();
-		r.sharedMaterial = new Material(Shader.Find("Standard"));
-		return r;
 	}
 
 	static T Part<T>(GameObject root, string name) where T : Component
