@@ -138,6 +138,7 @@ public static class SoccerScene
 			{ "team0", teams[0].teamName },
 			{ "team1", teams[1].teamName },
 		}, teams);
+		DefenceUI.Build(builder);
 	}
 
 	/// <summary>The match's tuning, as the SoccerPrm inspector holds it.</summary>

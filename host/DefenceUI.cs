@@ -1,0 +1,178 @@
+// Builds the soccer scene's defence UI in code: what its Unity scene file would hold for the
+// defending side (objects, components and the field values the code reads) and its prefabs. Art is
+// a blank placeholder. Each object has a plain unique name for the host's click commands:
+//   DefencePanel OnDone, DefenceActionButton(Clone) OnClick, TackleButton OnUp,
+//   SwitchPanel Show true, BenchButton1 OnClick.
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class DefenceUI
+{
+	/// <summary>Players a team has (DESIGN.md "Game data") and how many a line-up puts on the pitch.</summary>
+	const int PlayersPerTeam = 8;
+	const int LineUp = 7;
+
+	public static void Build(PitchBuilder builder)
+	{
+		GameObject root = new GameObject("DefenceUI");
+		FieldTriggers triggers = SharedFieldTriggers();
+		SharedRendererFactory();
+
+		// ---- the tactic break's marks: DefencePlayMaker and its panel ----
+		GameObject playMakerObject = Child(root, "DefencePlayMaker");
+		DefencePlayMaker playMaker = playMakerObject.AddComponent<DefencePlayMaker>();
+		playMaker.betweenMarkPrefab = BetweenMarkPrefab();
+		playMaker.fieldTriggers = triggers;
+
+		GameObject panelObject = Child(root, "DefencePanel");
+		DefencePanel panel = panelObject.AddComponent<DefencePanel>();
+		panel.defencePlayMaker = playMaker;
+		panel.buttonPrefab = ActionButtonPrefab();
+		panel.container = Child(panelObject, "DefenceActions").transform;
+		GameObject done = Child(panelObject, "DefenceDone");
+		done.AddComponent<Image>();
+		done.AddComponent<Button>().onClick.AddListener(panel.OnDone);
+		done.AddComponent<Text>().text = "Done";
+
+		// ---- marking during play ----
+		GameObject realtimeObject = Child(root, "RealtimeDefence");
+		RealtimeDefence realtime = realtimeObject.AddComponent<RealtimeDefence>();
+		realtime.triggers = triggers;
+		realtime.line = Line(realtimeObject);
+
+		// ---- the tackle button, shown while the closest player is ready to tackle ----
+		GameObject mainPanelObject = Child(root, "MainPanelDefence");
+		MainPanelDefence mainPanel = mainPanelObject.AddComponent<MainPanelDefence>();
+		GameObject items = Child(mainPanelObject, "DefenceItems");
+		GameObject tackleObject = Child(items, "TackleButton");
+		ButtonDrawerButton tackle = tackleObject.AddComponent<ButtonDrawerButton>();
+		tackle.image = tackleObject.AddComponent<Image>();
+		tackle.button = tackleObject.AddComponent<Button>();
+		tackle.text = tackleObject.AddComponent<Text>();
+		ButtonDrawer drawer = items.AddComponent<ButtonDrawer>();
+		drawer.buttons = new List<ButtonDrawerButton> { tackle };
+		drawer.triggers = new List<ControlTriggers.Trigger> { ControlTriggers.Trigger.Tackle };
+		ButtonSelector selector = items.AddComponent<ButtonSelector>();
+		selector.drawer = drawer;
+		selector.pitchBuilder = builder;
+		selector.attackActions = new List<ControlTriggers.Trigger>();
+		selector.defenceActions = new List<ControlTriggers.Trigger> { ControlTriggers.Trigger.Tackle };
+		items.SetActive(false);
+		mainPanel.items = items;
+
+		// ---- substitution: pick a player on the pitch, then a bench player's button ----
+		GameObject playerSelectorObject = Child(root, "PlayerSelector");
+		PlayerSelector playerSelector = playerSelectorObject.AddComponent<PlayerSelector>();
+		playerSelector.fieldTriggers = triggers;
+
+		GameObject switchObject = Child(root, "SwitchPanel");
+		SwitchPanel switchPanel = switchObject.AddComponent<SwitchPanel>();
+		switchPanel.selector = playerSelector;
+		for (int i = 1; i <= PlayersPerTeam - LineUp; i++)
+		{
+			ProfileButtonObject(switchObject, "BenchButton" + i);
+		}
+	}
+
+	/// <summary>
+	/// The pitch's pointer area, shared with the attack UI: the one already in the scene, else a
+	/// new one.
+	/// </summary>
+	static FieldTriggers SharedFieldTriggers()
+	{
+		GameObject existing = GameObject.Find("FieldTriggers");
+		if (existing != null && existing.GetComponent<FieldTriggers>() != null)
+		{
+			return existing.GetComponent<FieldTriggers>();
+		}
+		return new GameObject("FieldTriggers").AddComponent<FieldTriggers>();
+	}
+
+	/// <summary>
+	/// The action renderers' factory, shared with the attack UI (which builds it with all its
+	/// prefabs): when the scene has none yet, one with the defence instruction's prefab only.
+	/// </summary>
+	static void SharedRendererFactory()
+	{
+		if (GameObject.Find("PlayerActionsRendererFactory") != null)
+		{
+			return;
+		}
+		GameObject g = new GameObject("PlayerActionsRendererFactory");
+		g.AddComponent<PlayerActionsRendererFactory>().defenceInstructionPrefab = DefenceInstructionPrefab();
+	}
+
+	// ---- prefabs ----
+
+	/// <summary>A mark between two players (or a player or the ball and a goal): its line and the sprite dragged along it.</summary>
+	static GameObject BetweenMarkPrefab()
+	{
+		GameObject root = GameObject.CreatePrefab("BetweenMark");
+		BetweenMark mark = root.AddComponent<BetweenMark>();
+		mark.line = Line(root);
+		mark.graphics = Child(root, "Graphics").AddComponent<SpriteRenderer>();
+		mark.graphics.enabled = false;
+		mark.normalColor = Color.white;
+		mark.ballGoalColor = Color.yellow;
+		return root;
+	}
+
+	/// <summary>A defence instruction on the pitch: the spot on its mark and the line to it.</summary>
+	static GameObject DefenceInstructionPrefab()
+	{
+		GameObject root = GameObject.CreatePrefab("DefenceInstruction");
+		DefenceInstructionRenderer renderer = root.AddComponent<DefenceInstructionRenderer>();
+		renderer.line = Line(root);
+		renderer.graphics = Child(root, "Graphics").AddComponent<SpriteRenderer>();
+		return root;
+	}
+
+	/// <summary>The defence panel's button for an added instruction; a click undoes.</summary>
+	static GameObject ActionButtonPrefab()
+	{
+		GameObject root = GameObject.CreatePrefab("DefenceActionButton");
+		PlayerActionButton button = root.AddComponent<PlayerActionButton>();
+		button.image = root.AddComponent<Image>();
+		root.AddComponent<Button>();
+		button.dribbleSprite = new Sprite { name = "dribble" };
+		button.passSprite = new Sprite { name = "pass" };
+		button.kickSprite = new Sprite { name = "kick" };
+		button.runSprite = new Sprite { name = "run" };
+		button.defendSprite = new Sprite { name = "defend" };
+		return root;
+	}
+
+	// ---- scene objects ----
+
+	static void ProfileButtonObject(GameObject parent, string name)
+	{
+		GameObject g = Child(parent, name);
+		ProfileButton profile = g.AddComponent<ProfileButton>();
+		g.AddComponent<Button>();
+		profile.image = Child(g, name + "Image").AddComponent<Image>();
+		profile.playerName = Child(g, name + "Name").AddComponent<Text>();
+		profile.role = Child(g, name + "Role").AddComponent<Text>();
+		profile.shortRole = Child(g, name + "ShortRole").AddComponent<Text>();
+		profile.traits = Child(g, name + "Traits").AddComponent<Text>();
+		profile.staminaSlider = Child(g, name + "Stamina").AddComponent<Slider>();
+	}
+
+	// ---- helpers ----
+
+	static LineRenderer Line(GameObject g)
+	{
+		LineRenderer line = g.AddComponent<LineRenderer>();
+		line.positionCount = 2;
+		line.startWidth = line.endWidth = 0.3f;
+		line.sharedMaterial = new Material(Shader.Find("Standard"));
+		return line;
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject g = new GameObject(name);
+		g.transform.SetParent(parent.transform, false);
+		return g;
+	}
+}
