@@ -1,8 +1,8 @@
 // Builds the soccer scene's defence UI in code: what its Unity scene file would hold for the
 // defending side (objects, components and the field values the code reads) and its prefabs. Art is
 // a blank placeholder. Each object has a plain unique name for the host's click commands:
-//   DefencePanel OnDone, DefenceActionButton(Clone) OnClick, TackleButton OnUp,
-//   SwitchPanel Show true, BenchButton1 OnClick.
+//   DefenceDone (or DefencePanel OnDone), DefenceActionButton(Clone) OnClick, TackleButton,
+//   SwitchPanel Show true, BenchButton1.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -16,8 +16,8 @@ public static class DefenceUI
 	public static void Build(PitchBuilder builder)
 	{
 		GameObject root = new GameObject("DefenceUI");
-		FieldTriggers triggers = SharedFieldTriggers();
-		SharedRendererFactory();
+		// the pitch under the pointer and the action renderers are the attack UI's, shared
+		FieldTriggers triggers = GameObject.Find("FieldTriggers").GetComponent<FieldTriggers>();
 
 		// ---- the tactic break's marks: DefencePlayMaker and its panel ----
 		GameObject playMakerObject = Child(root, "DefencePlayMaker");
@@ -50,6 +50,7 @@ public static class DefenceUI
 		tackle.image = tackleObject.AddComponent<Image>();
 		tackle.button = tackleObject.AddComponent<Button>();
 		tackle.text = tackleObject.AddComponent<Text>();
+		tackle.button.onClick.AddListener(tackle.OnUp);
 		ButtonDrawer drawer = items.AddComponent<ButtonDrawer>();
 		drawer.buttons = new List<ButtonDrawerButton> { tackle };
 		drawer.triggers = new List<ControlTriggers.Trigger> { ControlTriggers.Trigger.Tackle };
@@ -75,34 +76,6 @@ public static class DefenceUI
 		}
 	}
 
-	/// <summary>
-	/// The pitch's pointer area, shared with the attack UI: the one already in the scene, else a
-	/// new one.
-	/// </summary>
-	static FieldTriggers SharedFieldTriggers()
-	{
-		GameObject existing = GameObject.Find("FieldTriggers");
-		if (existing != null && existing.GetComponent<FieldTriggers>() != null)
-		{
-			return existing.GetComponent<FieldTriggers>();
-		}
-		return new GameObject("FieldTriggers").AddComponent<FieldTriggers>();
-	}
-
-	/// <summary>
-	/// The action renderers' factory, shared with the attack UI (which builds it with all its
-	/// prefabs): when the scene has none yet, one with the defence instruction's prefab only.
-	/// </summary>
-	static void SharedRendererFactory()
-	{
-		if (GameObject.Find("PlayerActionsRendererFactory") != null)
-		{
-			return;
-		}
-		GameObject g = new GameObject("PlayerActionsRendererFactory");
-		g.AddComponent<PlayerActionsRendererFactory>().defenceInstructionPrefab = DefenceInstructionPrefab();
-	}
-
 	// ---- prefabs ----
 
 	/// <summary>A mark between two players (or a player or the ball and a goal): its line and the sprite dragged along it.</summary>
@@ -115,16 +88,6 @@ public static class DefenceUI
 		mark.graphics.enabled = false;
 		mark.normalColor = Color.white;
 		mark.ballGoalColor = Color.yellow;
-		return root;
-	}
-
-	/// <summary>A defence instruction on the pitch: the spot on its mark and the line to it.</summary>
-	static GameObject DefenceInstructionPrefab()
-	{
-		GameObject root = GameObject.CreatePrefab("DefenceInstruction");
-		DefenceInstructionRenderer renderer = root.AddComponent<DefenceInstructionRenderer>();
-		renderer.line = Line(root);
-		renderer.graphics = Child(root, "Graphics").AddComponent<SpriteRenderer>();
 		return root;
 	}
 
@@ -149,7 +112,7 @@ public static class DefenceUI
 	{
 		GameObject g = Child(parent, name);
 		ProfileButton profile = g.AddComponent<ProfileButton>();
-		g.AddComponent<Button>();
+		g.AddComponent<Button>().onClick.AddListener(profile.OnClick);
 		profile.image = Child(g, name + "Image").AddComponent<Image>();
 		profile.playerName = Child(g, name + "Name").AddComponent<Text>();
 		profile.role = Child(g, name + "Role").AddComponent<Text>();

@@ -138,6 +138,7 @@ public static class SoccerScene
 			{ "team0", teams[0].teamName },
 			{ "team1", teams[1].teamName },
 		}, teams);
+		AttackUI.Build(builder);
 		DefenceUI.Build(builder);
 	}
 
