@@ -71,7 +71,6 @@ public class BetweenMark : MonoBehaviour {
         line.widthMultiplier = selected ? 0.3f : 0.1f;
 
         graphics.enabled = selected;
-        line.enabled = selected;
     }
     public void Deselect() {
         selected = false;

@@ -28,6 +28,7 @@ public class DefencePlayMaker : MonoBehaviour {
     }
 
     private void OnDesignPlay(SoccerTeam team) {
+        PitchBuilder.instance.pitch.onDesignDefence -= OnDesignPlay;
         RegisterEvents();
         ClearActions();
         state = State.Idle;
@@ -49,7 +50,7 @@ public class DefencePlayMaker : MonoBehaviour {
                 betweens.Add(inbetween);
             }
             foreach (var p in team.Opponents().Players()) {
-                if (player.ID() < p.ID()) { continue; }
+                if (player.ID() <= p.ID()) { continue; }
                 if (!p.properties.inGame) continue;
 
                 var o = Instantiate(betweenMarkPrefab);
