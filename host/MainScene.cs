@@ -1,9 +1,233 @@
-// Builds the Main scene in code: what its Unity scene file would hold.
+// Builds the Main scene in code: what its Unity scene file would hold (objects, components and the
+// field values the code reads). The menus, the user, the competition with its 32 teams, the game
+// controller and the sound. Art is a blank placeholder. Objects are named after their component
+// (or their part) and their names are unique, so `click <object> <method>` reaches them.
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static class MainScene
 {
 	public static void Build()
 	{
+		GameObject playerGraphics = Teams.GraphicsPrefab("PlayerGraphics");
+
+		// ---- sound ----
+		GameObject audioObject = new GameObject("AudioManager");
+		AudioManager audio = audioObject.AddComponent<AudioManager>();
+		audio.musicSource = audioObject.AddComponent<AudioSource>();
+		audio.effectsSource = audioObject.AddComponent<AudioSource>();
+		audio.clips = new AudioClip[(int)AudioManager.AudioEvent.ActionAdded + 1];
+		for (int i = 0; i < audio.clips.Length; i++)
+		{
+			audio.clips[i] = new AudioClip { name = ((AudioManager.AudioEvent)i).ToString() };
+		}
+
+		// ---- the user and the competition with its 32 teams ----
+		User user = new GameObject("User").AddComponent<User>();
+		GameObject competitionObject = new GameObject("Competition");
+		Competition competition = competitionObject.AddComponent<Competition>();
+		competition.user = user;
+		competition.groupsPhase = Child(competitionObject, "Groups").AddComponent<GroupsPhase>();
+		competition.groupsPhase.user = user;
+		competition.knockoutPhase = Child(competitionObject, "Knockout").AddComponent<KnockoutPhase>();
+		competition.knockoutPhase.user = user;
+		List<TeamData> teams = Teams.Create(competitionObject.transform, 32, playerGraphics);
+		user.competition = competition;
+
+		// ---- the game controller; teams of one main colour clash ----
+		GameObject controllerObject = new GameObject("GameController");
+		controllerObject.AddComponent<GameController>();
+		UniformGroups uniforms = controllerObject.AddComponent<UniformGroups>();
+		controllerObject.GetComponent<GameController>().uniformGroups = uniforms;
+		foreach (var clash in Enumerable.Range(0, teams.Count).GroupBy(Teams.MainColor))
+		{
+			UniformGroups.Group group = new UniformGroups.Group();
+			group.teams.AddRange(clash.Select(i => teams[i]));
+			uniforms.groups.Add(group);
+		}
+
+		// ---- the menus ----
+		GameObject managerObject = new GameObject("MenuManager");
+		MenuManager manager = managerObject.AddComponent<MenuManager>();
+		manager.animator = managerObject.AddComponent<Animator>();
+
+		TitleScreen title = MenuObject<TitleScreen>(managerObject, "TitleScreen");
+		title.user = user;
+		Label(title.gameObject, "TitleText").text = "Soccer Tactics";
+
+		TeamSelect teamSelect = MenuObject<TeamSelect>(managerObject, "TeamSelect");
+		teamSelect.competition = competition;
+		teamSelect.user = user;
+		teamSelect.team = teams[0];
+		GameObject teamRow = Child(teamSelect.gameObject, "TeamSelectRow");
+		teamSelect.layoutGroup = teamRow.AddComponent<HorizontalLayoutGroup>();
+		teamSelect.teamName = Label(teamRow, "TeamSelectName");
+		teamSelect.starsText = Label(teamRow, "TeamSelectStars");
+		teamSelect.teamPose = Pose(teamSelect.gameObject, "TeamSelectPose", playerGraphics);
+
+		Menu mainMenu = MenuObject<Menu>(managerObject, "MainMenu");
+		Label(mainMenu.gameObject, "MainMenuText").text = "Main menu";
+
+		PlayerSelect squad = MenuObject<PlayerSelect>(managerObject, "PlayerSelect");
+		squad.user = user;
+		squad.selectors = new PlayerSelectorElement[Teams.Roles.Length];
+		for (int i = 0; i < squad.selectors.Length; i++)
+		{
+			GameObject g = Child(squad.gameObject, "SquadPlayer" + (i + 1));
+			PlayerSelectorElement element = g.AddComponent<PlayerSelectorElement>();
+			element.button = g.AddComponent<Button>();
+			element.roleText = Label(g, "SquadPlayer" + (i + 1) + "Role");
+			element.nameText = Label(g, "SquadPlayer" + (i + 1) + "Name");
+			element.graphicsParent = Child(g, "SquadPlayer" + (i + 1) + "Graphics").transform;
+			squad.selectors[i] = element;
+		}
+
+		TrainMenu train = MenuObject<TrainMenu>(managerObject, "TrainMenu");
+		train.user = user;
+		train.nameText = Label(train.gameObject, "TrainName");
+		train.roleText = Label(train.gameObject, "TrainRole");
+		train.graphicsParent = Child(train.gameObject, "TrainGraphics").transform;
+		train.toggleSprites = new[] { new Sprite { name = "CheckOn" }, new Sprite { name = "CheckOff" } };
+		train.abilityElements = new AbilityElement[PlayerData.fieldPlayerAbilities.Count];
+		for (int i = 0; i < train.abilityElements.Length; i++)
+		{
+			string name = "Ability" + (i + 1);
+			GameObject g = Child(train.gameObject, name);
+			AbilityElement element = g.AddComponent<AbilityElement>();
+			element.user = user;
+			element.button = g.AddComponent<Button>();
+			element.nameText = Label(g, name + "Name");
+			element.levelText = Label(g, name + "Level");
+			element.priceText = Label(g, name + "Price");
+			element.levelMarks = new Image[4];
+			for (int m = 0; m < element.levelMarks.Length; m++)
+			{
+				element.levelMarks[m] = Child(g, name + "Mark" + (m + 1)).AddComponent<Image>();
+			}
+			train.abilityElements[i] = element;
+		}
+
+		VSMenu vs = MenuObject<VSMenu>(managerObject, "VSMenu");
+		vs.user = user;
+		vs.teamName = Label(vs.gameObject, "VSTeamName");
+		vs.opponentTeamName = Label(vs.gameObject, "VSOpponentName");
+		vs.teamIcon = Child(vs.gameObject, "VSTeamIcon").AddComponent<Image>();
+		vs.opponentTeamIcon = Child(vs.gameObject, "VSOpponentIcon").AddComponent<Image>();
+
+		QualifiedMenu qualified = MenuObject<QualifiedMenu>(managerObject, "QualifiedMenu");
+		qualified.user = user;
+		qualified.messageText = Label(qualified.gameObject, "QualifiedMessage");
+		qualified.teamPose = Pose(qualified.gameObject, "QualifiedPose", playerGraphics);
+
+		NotQualifiedMenu notQualified = MenuObject<NotQualifiedMenu>(managerObject, "NotQualifiedMenu");
+		notQualified.user = user;
+		Label(notQualified.gameObject, "NotQualifiedMessage").text = "You did not qualify";
+
+		YouWonMenu youWon = MenuObject<YouWonMenu>(managerObject, "YouWonMenu");
+		youWon.user = user;
+		youWon.text = Label(youWon.gameObject, "YouWonMessage");
+		youWon.cups = new[] { new Sprite { name = "GoldCup" }, new Sprite { name = "SilverCup" }, new Sprite { name = "BronzeCup" } };
+		youWon.cupRenderer = Child(youWon.gameObject, "YouWonCup").AddComponent<SpriteRenderer>();
+
+		// the pause popup hides itself while its quit confirm shows, so the two are siblings
+		PausePopup pause = MenuObject<PausePopup>(managerObject, "PausePopup");
+		GameObject quitObject = Child(managerObject, "QuitConfirm");
+		Label(pause.gameObject, "PauseText").text = "Paused";
+		pause.quitConfirmPopup = quitObject.AddComponent<QuitConfirm>();
+		Label(quitObject, "QuitConfirmText").text = "Quit the match? It counts as lost";
+		quitObject.SetActive(false);
+
+		GameObject settingsObject = Child(managerObject, "SettingsPopup");
+		settingsObject.AddComponent<SettingsPopup>().user = user;
+		Label(settingsObject, "SettingsText").text = "Settings";
+		settingsObject.SetActive(false);
+		GameObject restartObject = Child(managerObject, "RestartConfirmPopup");
+		RestartConfirmPopup restartConfirm = restartObject.AddComponent<RestartConfirmPopup>();
+		Label(restartObject, "RestartConfirmText").text = "Restart the league?";
+		restartObject.SetActive(false);
+
+		// the main menu's buttons: the VS menu, the squad and the settings
+		MenuButton(mainMenu.gameObject, "VSButton", () => MenuManager.instance.Show(vs));
+		MenuButton(mainMenu.gameObject, "SquadButton", () => MenuManager.instance.Show(squad));
+		MenuButton(mainMenu.gameObject, "SettingsButton", () => settingsObject.GetComponent<SettingsPopup>().Show());
+
+		GameObject topObject = Child(managerObject, "TopPanel");
+		TopPanel top = topObject.AddComponent<TopPanel>();
+		top.user = user;
+		top.teamName = Label(topObject, "TopTeamName");
+		top.coinsText = Label(topObject, "TopCoins");
+		top.icon = Child(topObject, "TopIcon").AddComponent<Image>();
+
+		GameObject endPanel = Child(managerObject, "EndPanel");
+		manager.endPanel = endPanel;
+		manager.endPanelText = Label(endPanel, "EndPanelResult");
+		endPanel.SetActive(false);
+
+		GameObject loadingObject = Child(managerObject, "Loading");
+		Loading loading = loadingObject.AddComponent<Loading>();
+		loading.panel = Child(loadingObject, "LoadingPanel");
+		Label(loading.panel, "LoadingText").text = "Loading...";
+		loading.panel.SetActive(false);
+
+		GameObject leagueEndObject = Child(managerObject, "LeagueEndPanel");
+		LeagueEndPanel leagueEnd = leagueEndObject.AddComponent<LeagueEndPanel>();
+		leagueEnd.user = user;
+		leagueEnd.title = Label(leagueEndObject, "LeagueEndTitle");
+		leagueEnd.anim = leagueEndObject.AddComponent<Animator>();
+		leagueEndObject.SetActive(false);
+
+		manager.titleScreen = title;
+		manager.teamSelect = teamSelect;
+		manager.mainMenu = mainMenu;
+		manager.trainMenu = train;
+		manager.qualifiedMenu = qualified;
+		manager.notQualifiedMenu = notQualified;
+		manager.youWonMenu = youWon;
+		manager.pausePopup = pause;
+		manager.restartConfirmPopup = restartConfirm;
+	}
+
+	/// <summary>A menu under the manager, hidden until the manager shows it.</summary>
+	static T MenuObject<T>(GameObject parent, string name) where T : Menu
+	{
+		GameObject g = Child(parent, name);
+		T menu = g.AddComponent<T>();
+		g.SetActive(false);
+		return menu;
+	}
+
+	/// <summary>A team's pose: three players in the team's colours and its flag.</summary>
+	static TeamPose Pose(GameObject parent, string name, GameObject playerGraphics)
+	{
+		GameObject g = Child(parent, name);
+		TeamPose pose = g.AddComponent<TeamPose>();
+		pose.playersGraphics = new Transform[3];
+		for (int i = 0; i < pose.playersGraphics.Length; i++)
+		{
+			GameObject player = Object.Instantiate(playerGraphics, g.transform);
+			player.name = name + "Player" + (i + 1);
+			pose.playersGraphics[i] = player.transform;
+		}
+		pose.flagRenderer = Child(g, name + "Flag").AddComponent<SpriteRenderer>();
+		return pose;
+	}
+
+	static void MenuButton(GameObject parent, string name, UnityEngine.Events.UnityAction onClick)
+	{
+		Child(parent, name).AddComponent<Button>().onClick.AddListener(onClick);
+	}
+
+	static Text Label(GameObject parent, string name)
+	{
+		return Child(parent, name).AddComponent<Text>();
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject g = new GameObject(name);
+		g.transform.SetParent(parent.transform, false);
+		return g;
 	}
 }
