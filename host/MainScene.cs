@@ -1,7 +1,8 @@
 // Builds the Main scene in code: what its Unity scene file would hold (objects, components and the
 // field values the code reads). The menus, the user, the competition with its 32 teams, the game
 // controller and the sound. Art is a blank placeholder. Objects are named after their component
-// (or their part) and their names are unique, so `click <object> <method>` reaches them.
+// (or their part) and their names are unique, so `click <object> <method>` reaches them; buttons
+// whose listener names a hidden menu are built with that listener, for `click <button>`.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -148,10 +149,14 @@ public static class MainScene
 		Label(restartObject, "RestartConfirmText").text = "Restart the league?";
 		restartObject.SetActive(false);
 
-		// the main menu's buttons: the VS menu, the squad and the settings
+		// buttons whose listener opens a hidden menu: the main menu's (the VS menu, the squad and
+		// the settings) and the way back from the VS menu, the squad and the train menu
 		MenuButton(mainMenu.gameObject, "VSButton", () => MenuManager.instance.Show(vs));
 		MenuButton(mainMenu.gameObject, "SquadButton", () => MenuManager.instance.Show(squad));
 		MenuButton(mainMenu.gameObject, "SettingsButton", () => settingsObject.GetComponent<SettingsPopup>().Show());
+		MenuButton(vs.gameObject, "VSBack", () => MenuManager.instance.Show(mainMenu));
+		MenuButton(squad.gameObject, "SquadBack", () => MenuManager.instance.Show(mainMenu));
+		MenuButton(train.gameObject, "TrainBack", () => MenuManager.instance.Show(squad));
 
 		GameObject topObject = Child(managerObject, "TopPanel");
 		TopPanel top = topObject.AddComponent<TopPanel>();
