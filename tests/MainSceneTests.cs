@@ -176,6 +176,40 @@ public class MainSceneTests
 	}
 
 	[Fact]
+	public void VSMenuShowsTheNextOpponentAndPlayLoadsTheMatchInTheRightUniforms()
+	{
+		using (Run run = new Run("Main"))
+		{
+			// a team whose first opponent clashes with it, so the opponent wears its second colours
+			UniformGroups uniforms = GameController.instance.uniformGroups;
+			run.Do("click TitleScreen OnPlay");
+			for (int i = 0; i < 32 && !uniforms.UseSecondaryColors(Menus.teamSelect.team, Cup.GetNextMatch(Menus.teamSelect.team).GetOpponent(Menus.teamSelect.team)); i++)
+			{
+				run.Do("click TeamSelect ClickLeft");
+			}
+			run.Do("click TeamSelect ClickChoose");
+			TeamData opponent = Cup.GetNextMatch(Team).GetOpponent(Team);
+			Assert.True(uniforms.UseSecondaryColors(Team, opponent));
+
+			string screen = run.Do("click VSButton", "screen");
+			Assert.Contains("VSTeamName: " + Team.teamName, screen);
+			Assert.Contains("VSOpponentName: " + opponent.teamName, screen);
+			screen = run.Do("click VSMenu OnPlayGame", "screen");
+			Assert.Contains("LoadingText: Loading...", screen);
+			Assert.False(Shown(Any<VSMenu>()));
+
+			screen = run.Do("wait 2", "screen");
+			Assert.DoesNotContain("Loading", screen);
+			Assert.Equal(2, UnityEngine.SceneManagement.SceneManager.sceneCount);
+			Assert.Same(Team, PitchBuilder.instance.blueDeck.teamData);
+			Assert.Same(opponent, PitchBuilder.instance.redDeck.teamData);
+			Assert.Equal(Team.mainColors[0], Team.materials[0].color);
+			Assert.Equal(opponent.secondaryColors[0], opponent.materials[0].color);
+			Assert.Empty(run.Errors);
+		}
+	}
+
+	[Fact]
 	public void GroupsSimulateTheOtherGamesAndTheirStandingsFillTheRoundOf16()
 	{
 		using (Run run = Chosen())
