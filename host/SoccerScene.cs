@@ -12,7 +12,7 @@ public static class SoccerScene
 	const float HalfWidth = FieldHeight * 0.5f;
 
 	// The goals: the mouth's width and height, the net's depth; the walls' thickness and height.
-	const float GoalWidth = 10f;
+	const float GoalWidth = 12f;
 	const float GoalHeight = 4f;
 	const float GoalDepth = 3f;
 	const float WallThickness = 2f;
@@ -40,7 +40,6 @@ public static class SoccerScene
 		GameObject benchObject = HexCellObject("Bench");
 		benchObject.transform.position = new Vector3(0f, 0f, -HalfWidth - 5f);
 		HexCell bench = benchObject.GetComponent<HexCell>();
-		bench.id = 18;
 		bench.outerRadius = 4.5f;
 		benchObject.transform.localScale = Vector3.one * bench.outerRadius;
 		grid.bench = bench;
@@ -168,7 +167,7 @@ public static class SoccerScene
 		prm.PlayerInTargetRange = 1f;
 		prm.PlayerKickingDistance = 1.5f;
 		prm.PlayerKickFrequency = 1f;
-		prm.playerRadius = 0.8f;
+		prm.playerRadius = 0.6f;
 		prm.PlayerComfortZone = 6f;
 		prm.MinChaseDistance = 10f;
 		prm.KeeperMaxDistanceFromGoal = 12f;
@@ -207,7 +206,7 @@ public static class SoccerScene
 		// kicks (ball speeds in m/s)
 		prm.MaxDribbleForce = 6f;
 		prm.MaxDribbleForceSprint = 7.5f;
-		prm.MaxShootingForce = 25f;
+		prm.MaxShootingForce = 30f;
 		prm.MaxPassingForce = 18f;
 		prm.PlayerKickingAccuracy = 0.97f;
 		prm.NumAttemptsToFindValidStrike = 5;
@@ -261,10 +260,9 @@ public static class SoccerScene
 		HexCell cell = g.AddComponent<HexCell>();
 		cell.normalMaterial = Blank();
 		cell.highlightMaterial = Blank();
-		MeshRenderer hex = Child(g, "Hex").AddComponent<MeshRenderer>();
-		hex.gameObject.AddComponent<MeshFilter>().mesh = new Mesh();
-		hex.sharedMaterial = cell.normalMaterial;
-		cell.graphics = hex;
+		g.AddComponent<MeshFilter>().mesh = new Mesh();
+		cell.graphics = g.AddComponent<MeshRenderer>();
+		cell.graphics.sharedMaterial = cell.normalMaterial;
 		// the coordinates label is a debugging aid, hidden
 		GameObject label = Child(g, "Label");
 		cell.text = label.AddComponent<TextMesh>();
@@ -286,7 +284,7 @@ public static class SoccerScene
 		GameObject root = GameObject.CreatePrefab("Ball");
 		Rigidbody body = root.AddComponent<Rigidbody>();
 		body.mass = 0.45f;
-		body.drag = 0.6f;
+		body.drag = 0.4f;
 		SphereCollider sphere = root.AddComponent<SphereCollider>();
 		sphere.radius = BallRadius;
 		sphere.sharedMaterial = new PhysicMaterial { name = "Ball", dynamicFriction = 0.5f, staticFriction = 0.5f, bounciness = 0.5f };
@@ -375,19 +373,17 @@ public static class SoccerScene
 
 		GameObject rendererObject = Child(root, "Renderer");
 		PlayerRenderer renderer = rendererObject.AddComponent<PlayerRenderer>();
+		// the look until the player's data gives his own (PlayerRenderer.SetGraphicsPrefab)
 		GameObject graphics = Child(rendererObject, "Graphics");
 		graphics.AddComponent<Animator>();
-		MeshRenderer body = Child(graphics, "torso").AddComponent<MeshRenderer>();
-		body.sharedMaterial = Blank();
 		renderer.graphics = graphics.transform;
-		renderer.shirtRenderers = new Renderer[] { body };
+		renderer.shirtRenderers = new Renderer[0];
 		renderer.marker = Child(rendererObject, "Marker", new Vector3(0f, 0.2f, 0f)).AddComponent<SpriteRenderer>();
 		renderer.stateText = Child(rendererObject, "StateText", new Vector3(0f, 0f, 2f)).AddComponent<TextMesh>();
 		renderer.idText = Child(rendererObject, "IdText", new Vector3(0f, 0f, -2f)).AddComponent<TextMesh>();
 
 		GameObject meter = Child(rendererObject, "StaminaMeter", new Vector3(0f, 0.5f, -1.2f));
 		StaminaMeter stamina = meter.AddComponent<StaminaMeter>();
-		Child(meter, "Back").AddComponent<SpriteRenderer>();
 		GameObject green = Child(meter, "Green");
 		green.AddComponent<SpriteRenderer>();
 		green.transform.localScale = new Vector3(0.2f, 1.5f, 1f);
