@@ -18,9 +18,9 @@ public class MainSceneTests
 	}
 
 	/// <summary>The component of that type in the loaded scenes, shown or hidden.</summary>
-	static T Any<T>() where T : Component
+	static T Any<T>(string name = null) where T : Component
 	{
-		return Engine.Objects().Select(g => g.GetComponent<T>()).First(c => c != null);
+		return Engine.Objects().Where(g => name == null || g.name == name).Select(g => g.GetComponent<T>()).First(c => c != null);
 	}
 
 	/// <summary>A run in which the user has chosen the team the team select shows first.</summary>
@@ -51,6 +51,13 @@ public class MainSceneTests
 	static int Unplayed(LeagueData group, TeamData team)
 	{
 		return group.games.Count(g => g.HasTeam(team) && !g.over);
+	}
+
+	/// <summary>Plays the user's next match from the main menu and quits it from the pause popup.</summary>
+	static void PlayAndQuit(Run run)
+	{
+		run.Do("click VSButton", "click VSMenu OnPlayGame", "wait 2");
+		run.Do("click " + Any<Restarter>().name + " OnClick", "click PausePopup OnQuit", "click QuitConfirm OnQuit", "wait 2", "screen");
 	}
 
 	[Fact]
@@ -205,6 +212,59 @@ public class MainSceneTests
 			Assert.Same(opponent, PitchBuilder.instance.redDeck.teamData);
 			Assert.Equal(Team.mainColors[0], Team.materials[0].color);
 			Assert.Equal(opponent.secondaryColors[0], opponent.materials[0].color);
+			Assert.Empty(run.Errors);
+		}
+	}
+
+	[Fact]
+	public void PauseContinuesTheMatchOrQuitsItAsLostAndTheEndPanelReturnsToTheMainMenu()
+	{
+		using (Run run = Chosen())
+		{
+			GameData game = Cup.GetNextMatch(Team);
+			run.Do("click VSButton", "click VSMenu OnPlayGame", "wait 2");
+			string pause = Any<Restarter>().name;
+			run.Do("click " + pause + " OnClick");
+			Assert.True(Shown(Menus.pausePopup));
+			Assert.True(PitchBuilder.instance.pitch.Paused());
+			Assert.Equal(0f, Time.timeScale);
+			run.Do("click PausePopup OnContinue");
+			Assert.False(Shown(Menus.pausePopup));
+			Assert.False(PitchBuilder.instance.pitch.Paused());
+			Assert.Equal(1f, Time.timeScale);
+
+			run.Do("click " + pause + " OnClick", "click PausePopup OnQuit");
+			Assert.True(Shown(Menus.pausePopup.quitConfirmPopup));
+			run.Do("click QuitConfirm OnContinue");
+			Assert.True(Shown(Menus.pausePopup));
+			string screen = run.Do("click PausePopup OnQuit", "click QuitConfirm OnQuit", "wait 2", "screen");
+			Assert.Same(Team, game.loser);
+			Assert.Contains("EndPanelResult: " + game.teams[0].teamName + " 0 - 0 " + game.teams[1].teamName + "\n" + game.winner.teamName + " wins", screen);
+
+			run.Do("click MenuManager OnEndPanelContinue", "wait 0.1");
+			Assert.True(Shown(Menus.mainMenu));
+			Assert.Equal(1, UnityEngine.SceneManagement.SceneManager.sceneCount);
+			Assert.Empty(run.Errors);
+		}
+	}
+
+	[Theory]
+	[InlineData("WW", "QualifiedMenu", "OnDone", "MainMenu")]
+	[InlineData("QQ", "NotQualifiedMenu", "OnRestart", "TitleScreen")]
+	[InlineData("WWWWWW", "YouWonMenu", "OnRestart", "TitleScreen")]
+	public void TheMatchEndOpensTheMenuForTheUsersPlaceAndItsButtonGoesOn(string results, string menu, string button, string next)
+	{
+		using (Run run = Chosen())
+		{
+			Results(run, results);
+			PlayAndQuit(run);
+			string screen = run.Do("click MenuManager OnEndPanelContinue", "wait 0.1", "screen");
+			Assert.True(Shown(Any<Menu>(menu)));
+			Assert.Contains(menu == "YouWonMenu" ? "YouWonMessage: You Won 2nd Place!" : menu == "QualifiedMenu" ? "QualifiedMessage: You qualified for the Round of 16!" : "NotQualifiedMessage", screen);
+			run.Do("click " + menu + " " + button);
+			Assert.True(Shown(Any<Menu>(next)));
+			Assert.Equal(next == "MainMenu", User.instance.isTeamSelected);
+			Assert.Equal(next == "MainMenu", Cup.groupsPhase.groups.SelectMany(g => g.games).Any(g => g.over));
 			Assert.Empty(run.Errors);
 		}
 	}
