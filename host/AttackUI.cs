@@ -109,6 +109,7 @@ public static class AttackUI
 		hud.OnScreenMessagesAnimator = Child(hudObject, "OnScreenMessages").AddComponent<Animator>();
 		hud.playerHUDTeam = HUDTeam(hudObject, "PlayerTeam", builder.cam);
 		hud.opponentHUDTeam = HUDTeam(hudObject, "OpponentTeam", builder.cam);
+		Child(hudObject, "PauseButton").AddComponent<Restarter>();
 	}
 
 	// ---- prefabs ----

@@ -198,7 +198,7 @@ public class Commands
 		{
 			return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
 		}
-		GameObject named = ActiveObjects().FirstOrDefault(g => g.name == text);
+		GameObject named = ActiveObjects().FirstOrDefault(g => g.name == text) ?? Engine.Objects().FirstOrDefault(g => g.name == text);
 		if (named == null)
 		{
 			throw new ArgumentException("no active object named " + text);
