@@ -42,9 +42,6 @@ namespace UnityEngine
 		public Vector3 center;
 		public Vector3 size = Vector3.one;
 
-		/// <summary>The sphere's centre in the box's local frame, in units of the box's half size.</summary>
-		internal Vector3 Local(Vector3 world) { return transform.InverseTransformPoint(world) - center; }
-
 		internal bool Contains(Vector3 world, float margin)
 		{
 			Vector3 p = transform.InverseTransformPoint(world) - center;
