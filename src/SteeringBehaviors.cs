@@ -123,7 +123,9 @@ public class SteeringBehaviors
     /// </summary>
     private Vector3 Seek(Vector3 target)
     {
-        Vector3 desiredVelocity = (target - player.Pos()).normalized * player.MaxSpeed();
+        Vector3 toTarget = target - player.Pos();
+        toTarget.y = 0f;
+        Vector3 desiredVelocity = toTarget.normalized * player.MaxSpeed();
         return desiredVelocity - player.Velocity();
     }
 
@@ -133,6 +135,7 @@ public class SteeringBehaviors
     private Vector3 Arrive(Vector3 target, Deceleration deceleration)
     {
         Vector3 toTarget = target - player.Pos();
+        toTarget.y = 0f;
         float dist = toTarget.magnitude;
 
         if (dist < StopDistance)
