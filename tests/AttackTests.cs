@@ -47,6 +47,19 @@ public class AttackTests
 		Assert.True(Pitch.GameOn(), "the match has not kicked off");
 	}
 
+	/// <summary>Plays on as a user who clicks Done at every break, until the condition holds.</summary>
+	static void Play(Run run, System.Func<bool> until)
+	{
+		for (int i = 0; i < 40 && !until(); i++)
+		{
+			if (Pitch.Paused())
+			{
+				run.Do(Engine.Objects().Any(g => g.activeInHierarchy && g.name == "AttackPanel") ? "click AttackPanel OnDone" : "click DefencePanel OnDone");
+			}
+			run.Do("wait 0.5");
+		}
+	}
+
 	static void Tap(Run run, Vector3 at)
 	{
 		run.Do("down " + At(at), "up " + At(at));
@@ -65,18 +78,18 @@ public class AttackTests
 	}
 
 	/// <summary>
-	/// A spot on the pitch at least 6 from every blue player, within a distance band of one (and
-	/// within a pass of another).
+	/// A spot on the pitch at least 6 from every player (blue's half first), within a distance band
+	/// of one (and within a pass of another).
 	/// </summary>
 	static Vector3 Space(PlayerBase from, float min, float max, PlayerBase passer = null)
 	{
-		for (float x = -40f; x <= 40f; x += 2f)
+		for (float x = 40f; x >= -40f; x -= 2f)
 		{
 			for (float z = -20f; z <= 20f; z += 2f)
 			{
 				Vector3 v = new Vector3(x, 0f, z);
 				float d = Vector3.Distance(v, from.Pos());
-				if (d > min && d < max && (passer == null || Vector3.Distance(v, passer.Pos()) < 25f) && Blue.Players().All(p => !p.properties.inGame || Vector3.Distance(p.Pos(), v) > 6f))
+				if (d > min && d < max && (passer == null || Vector3.Distance(v, passer.Pos()) < 25f) && Blue.Players().Concat(Pitch.RedTeam().Players()).All(p => !p.properties.inGame || Vector3.Distance(p.Pos(), v) > 6f))
 				{
 					return v;
 				}
@@ -237,8 +250,8 @@ public class AttackTests
 	{
 		using (Run run = Break(4))
 		{
-			Drag(run, Player(5), Space(Player(5), 8f, 12f));
-			Tap(run, Player(2).Pos());
+			Tap(run, Space(Player(5), 8f, 14f, Player(4)));
+			Drag(run, Player(5), Pitch.Ball().position);
 			run.Do("click AttackPanel OnDone");
 			Assert.False(Pitch.Paused());
 			Assert.False(Any<AttackPanel>("AttackPanel").gameObject.activeSelf);
@@ -248,10 +261,9 @@ public class AttackTests
 				run.Do("wait 0.02");
 				seen.Add("5 " + State(Player(5)));
 				seen.Add("4 " + State(Player(4)));
-				seen.Add("2 " + State(Player(2)));
 			}
-			Assert.Subset(seen, new System.Collections.Generic.HashSet<string> { "5 FollowPath", "4 PassMarkPass", "2 PassMarkReceive" });
-			Assert.Same(Player(2), Pitch.Ball().PlayerPossession());
+			Assert.Superset(new System.Collections.Generic.HashSet<string> { "5 FollowPath", "4 PassMarkPass", "5 PassMarkReceive" }, seen);
+			Assert.Same(Player(5), Pitch.Ball().PlayerPossession());
 			Assert.True(Pitch.Paused());
 			Assert.Equal(1, Blue.breakNum);
 			run.Do("wait 0.1");
@@ -358,16 +370,13 @@ public class AttackTests
 			Assert.Equal("0:01", Run.Find<UnityEngine.UI.Text>("Time").text);
 			Assert.Equal("TEAM 1", Run.Find<HUDTeam>("PlayerTeam").teamName.text);
 			Assert.Equal("TEAM 2", Run.Find<HUDTeam>("OpponentTeam").teamName.text);
-			for (int i = 0; i < 30 && !Pitch.extraTime; i++)
-			{
-				run.Do("wait 0.5");
-			}
+			Play(run, () => Pitch.extraTime && !Pitch.Paused());
 			Assert.EndsWith(" ext", Run.Find<UnityEngine.UI.Text>("Time").text);
 
 			Pitch.Ball().PlaceAtPosition(Pitch.RedGoal().Center() - Pitch.RedGoal().Facing() * 1.5f);
 			run.Do("wait 0.1");
 			Assert.True(Run.Find<Animator>("GoalPanel").IsTriggerSet("Goal"));
-			Assert.Equal("1", Run.Find<UnityEngine.UI.Text>("ScoreRight").text);
+			Assert.Equal("1", Run.Find<UnityEngine.UI.Text>("ScoreLeft").text);
 			Assert.Equal("", string.Join("\n", run.Errors));
 		}
 	}
@@ -401,10 +410,7 @@ public class AttackTests
 			Assert.Equal(2, Pitch.RedGoal().NumGoalsScored());
 			Assert.Equal(1, Pitch.BlueGoal().NumGoalsScored());
 			GameData game = Pitch.gameData;
-			for (int i = 0; i < 30 && !game.over; i++)
-			{
-				run.Do("wait 0.5");
-			}
+			Play(run, () => game.over);
 			Assert.True(game.over);
 			Assert.Equal(new[] { 2, 1 }, game.goals);
 			Assert.False(Any<HUD>("HUD").gameObject.activeSelf);
