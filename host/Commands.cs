@@ -30,7 +30,7 @@ public class Commands
 			PlayerPrefs.Folder = prefsFolder;
 		}
 		SceneManager.RegisterScene("Main", MainScene.Build);
-		SceneManager.RegisterScene("soccer", SoccerScene.Build);
+		SceneManager.RegisterScene("soccer", () => SoccerScene.Build());
 		SceneManager.RegisterScene("Tutorial", TutorialScene.Build);
 		SceneManager.LoadScene(scene);
 		Engine.Step();

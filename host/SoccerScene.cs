@@ -20,7 +20,7 @@ public static class SoccerScene
 
 	const float BallRadius = 0.35f;
 
-	public static void Build()
+	public static PitchBuilder Build()
 	{
 		GameObject teamGraphics = Teams.GraphicsPrefab("PlayerGraphics");
 
@@ -139,6 +139,7 @@ public static class SoccerScene
 		}, teams);
 		AttackUI.Build(builder);
 		DefenceUI.Build(builder);
+		return builder;
 	}
 
 	/// <summary>The match's tuning, as the SoccerPrm inspector holds it.</summary>
