@@ -30,7 +30,18 @@ public class Tutorializer : MonoBehaviour {
     }
 
     public ActionSequence GetTutorialSequence(SoccerTeam team) {
-        return PlayBook.instance.LoadSequence(team, sequence);
+        ActionSequence s = PlayBook.instance.LoadSequence(team, sequence);
+        if (s == null) {
+            return null;
+        }
+        // The playbook plays it as it is, so, as the playbook does with its own sequences, the
+        // player who holds the ball first passes it to the one the sequence starts with.
+        PlayerBase possesor = team.Pitch().Ball().PlayerPossession();
+        PlayerBase startPossessionPlayer = team.GetPlayerFromID(s.StartPossessionId());
+        if (possesor != null && possesor != startPossessionPlayer) {
+            s.Insert(0, PlayerActionsFactory.instance.CreatePassMark(possesor, startPossessionPlayer, possesor.Pos(), startPossessionPlayer.Pos()));
+        }
+        return s;
     }
 
     IEnumerator Start() {
@@ -56,8 +67,11 @@ public class Tutorializer : MonoBehaviour {
     }
 
     IEnumerator EndTutorial() {
-        // The scorers celebrate before the tutorial closes.
-        yield return new WaitForSeconds(3f);
+        // The scorers celebrate before the tutorial closes. The wait is in real time, since the
+        // keeper's restart may open a tactic break, which stops the game's time; closing the
+        // tutorial lifts that pause.
+        yield return new WaitForSecondsRealtime(3f);
+        PitchBuilder.instance.pitch.SetPause(false);
         MenuManager.instance.Show(MenuManager.instance.titleScreen);
         SceneManager.UnloadSceneAsync("Tutorial");
     }
