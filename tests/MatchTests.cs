@@ -1,0 +1,133 @@
+// A match through the soccer scene as the host builds it: an AI-versus-AI match to the final
+// whistle, then the rules it rests on (a safe kick, the support spot, the team phase, the states).
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class MatchTests
+{
+	static SoccerPitch Pitch { get { return PitchBuilder.instance.pitch; } }
+
+	/// <summary>The scene's own test match, once it has kicked off.</summary>
+	static Run KickedOff(ControlType blue)
+	{
+		Run run = new Run("soccer");
+		SoccerPrm.instance.blueTeamControl = blue;
+		for (int i = 0; i < 40 && (Pitch == null || !Pitch.GameOn()); i++)
+		{
+			run.Do("wait 0.5");
+		}
+		Assert.True(Pitch.GameOn());
+		return run;
+	}
+
+	[Fact]
+	public void AnAiMatchPlaysFromKickoffToTheFinalWhistle()
+	{
+		using (Run run = KickedOff(ControlType.AI))
+		{
+			List<Kick> kicks = new List<Kick>();
+			HashSet<SoccerTeam> inControl = new HashSet<SoccerTeam>();
+			GameData over = null;
+			foreach (PlayerBase p in Pitch.BlueTeam().Players().Concat(Pitch.RedTeam().Players()))
+			{
+				p.onKick += kicks.Add;
+			}
+			Pitch.onGameOver += g => over = g;
+			for (int i = 0; i < 1500 && over == null; i++)
+			{
+				run.Do("wait 0.2");
+				foreach (SoccerTeam team in new[] { Pitch.BlueTeam(), Pitch.RedTeam() }.Where(t => t.InControl()))
+				{
+					inControl.Add(team);
+				}
+			}
+
+			Assert.NotNull(over);
+			Assert.True(over.over);
+			Assert.True(Pitch.timer.timesUp);
+			Assert.Equal(2, inControl.Count);
+			Assert.Contains(kicks, k => k.goalKick);
+			Assert.Contains(kicks, k => !k.goalKick && !k.dribble);
+			int blueGoals = Pitch.RedGoal().NumGoalsScored(), redGoals = Pitch.BlueGoal().NumGoalsScored();
+			Assert.True(blueGoals + redGoals > 0);
+			TeamData blueTeam = PitchBuilder.instance.blueDeck.teamData;
+			int blue = System.Array.IndexOf(over.teams, blueTeam);
+			Assert.Equal(blueGoals, over.goals[blue]);
+			Assert.Equal(redGoals, over.goals[1 - blue]);
+			Assert.Empty(run.Errors);
+		}
+	}
+
+	[Fact]
+	public void AKickIsSafeUnlessAnOpponentCanReachItsPath()
+	{
+		using (Run run = KickedOff(ControlType.AI))
+		{
+			SoccerTeam blue = Pitch.BlueTeam();
+			List<PlayerBase> reds = Pitch.RedTeam().Players().Where(p => p.properties.inGame).ToList();
+			foreach (PlayerBase red in reds)
+			{
+				red.SetPos(new Vector3(30, 0, 20));
+			}
+			Kick kick = new Kick { from = new Vector3(0, 0, 0), target = new Vector3(-20, 0, 0), power = 20 };
+			Assert.True(blue.IsKickSafeFromAllOpponents(kick));
+
+			reds[1].SetPos(new Vector3(-10, 0, 1));
+			Assert.False(blue.IsKickSafeFromAllOpponents(kick));
+
+			// a shot finds a way past a player who stands off the line to the goal
+			reds[1].SetPos(new Vector3(-10, 0, 15));
+			Assert.NotNull(blue.CanShoot(new Vector3(-25, 0, 0), 30));
+		}
+	}
+
+	[Fact]
+	public void TheTeamThatGainsTheBallAttacksAndTheOtherDefends()
+	{
+		using (Run run = KickedOff(ControlType.AI))
+		{
+			SoccerTeam blue = Pitch.BlueTeam(), red = Pitch.RedTeam();
+			PlayerBase carrier = blue.FieldPlayers().First(p => p.properties.inGame);
+			Pitch.Ball().SetPossession(carrier);
+			run.Do("wait 0.1");
+			Assert.True(blue.IsAttacking());
+			Assert.True(red.IsDefending());
+
+			// the support spot lies in the opponents' half while blue attacks towards -x
+			Assert.True(blue.GetSupportSpot().x < 0);
+
+			Pitch.Ball().SetPossession(red.FieldPlayers().First(p => p.properties.inGame));
+			run.Do("wait 0.1");
+			Assert.True(red.IsAttacking());
+			Assert.True(blue.IsDefending());
+			Assert.Empty(run.Errors);
+		}
+	}
+
+	[Fact]
+	public void PlayersMoveThroughTheirStates()
+	{
+		using (Run run = KickedOff(ControlType.AI))
+		{
+			PlayerBase holder = Pitch.BlueTeam().FieldPlayers().First(p => p.properties.inGame);
+			Pitch.Ball().SetPossession(holder);
+			run.Do("wait 0.1");
+			Assert.True(holder.properties.currentState is HoldBall || holder.properties.currentState is HoldBallUpField
+				|| holder.properties.currentState is Dribble);
+
+			PlayerBase bench = Pitch.RedTeam().Players().First(p => !p.properties.inGame);
+			Assert.IsType<Bench>(bench.properties.currentState);
+
+			// the tackle trigger leads to the tackle state, which ends when it is no longer atomic
+			PlayerBase tackler = Pitch.RedTeam().FieldPlayers().First(p => p.properties.inGame);
+			tackler.properties.animator.SetTrigger("Tackle");
+			run.Do("wait 0.1");
+			Assert.IsType<Tackle>(tackler.properties.currentState);
+			run.Do("wait 3");
+			Assert.IsNotType<Tackle>(tackler.properties.currentState);
+			Assert.Empty(run.Errors);
+		}
+	}
+}
