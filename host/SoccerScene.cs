@@ -183,7 +183,7 @@ public static class SoccerScene
 		prm.HighPassDistance = 25f;
 		prm.DistanceFromGoalToPassHeader = 10f;
 		prm.MinDistanceForRandomGoalKick = 15f;
-		prm.MinDistanceForSafeGoalKick = 20f;
+		prm.MinDistanceForSafeGoalKick = 30f;
 		prm.DistanceToPlayerPaint = 5f;
 
 		// movement (speeds in m/s, forces as velocity changes, turn rate in rad/s)
@@ -206,7 +206,7 @@ public static class SoccerScene
 		// kicks (ball speeds in m/s)
 		prm.MaxDribbleForce = 6f;
 		prm.MaxDribbleForceSprint = 7.5f;
-		prm.MaxShootingForce = 30f;
+		prm.MaxShootingForce = 35f;
 		prm.MaxPassingForce = 18f;
 		prm.PlayerKickingAccuracy = 0.97f;
 		prm.NumAttemptsToFindValidStrike = 5;
