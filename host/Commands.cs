@@ -83,6 +83,10 @@ public class Commands
 				Pointer(words[0], Number(words, 1), Number(words, 2));
 				Engine.Step();
 				break;
+			case "type":
+				Type(words.Length > 1 ? words[1] : "", string.Join(" ", words.Skip(2)));
+				Engine.Step();
+				break;
 			case "screen":
 				Screen();
 				break;
@@ -154,6 +158,19 @@ public class Commands
 		}
 	}
 
+	/// <summary>Types a text into the InputField on that object, in place of what it held.</summary>
+	void Type(string objectName, string text)
+	{
+		GameObject target = ActiveObjects().FirstOrDefault(g => g.name == objectName);
+		UnityEngine.UI.InputField field = target != null ? target.GetComponent<UnityEngine.UI.InputField>() : null;
+		if (field == null)
+		{
+			output.WriteLine("no active input field named " + objectName);
+			return;
+		}
+		field.text = text;
+	}
+
 	/// <summary>Runs an event handler as the engine does: an exception is logged as an error.</summary>
 	static void Logged(Action handler)
 	{
@@ -181,7 +198,7 @@ public class Commands
 		{
 			return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
 		}
-		GameObject named = ActiveObjects().FirstOrDefault(g => g.name == text);
+		GameObject named = ActiveObjects().FirstOrDefault(g => g.name == text) ?? Engine.Objects().FirstOrDefault(g => g.name == text);
 		if (named == null)
 		{
 			throw new ArgumentException("no active object named " + text);
