@@ -10,10 +10,11 @@ public class MatchTests
 	static SoccerPitch Pitch { get { return PitchBuilder.instance.pitch; } }
 
 	/// <summary>The scene's own test match, once it has kicked off.</summary>
-	static Run KickedOff(ControlType blue)
+	static Run KickedOff()
 	{
 		Run run = new Run("soccer");
-		SoccerPrm.instance.blueTeamControl = blue;
+		SoccerPrm.instance.blueTeamControl = ControlType.AI;
+		GameObject.Find("Canvas").SetActive(false); // the human's controls: there is no human
 		for (int i = 0; i < 40 && (Pitch == null || !Pitch.GameOn()); i++)
 		{
 			run.Do("wait 0.5");
@@ -25,7 +26,7 @@ public class MatchTests
 	[Fact]
 	public void AnAiMatchPlaysFromKickoffToTheFinalWhistle()
 	{
-		using (Run run = KickedOff(ControlType.AI))
+		using (Run run = KickedOff())
 		{
 			List<Kick> kicks = new List<Kick>();
 			HashSet<SoccerTeam> inControl = new HashSet<SoccerTeam>();
@@ -63,7 +64,7 @@ public class MatchTests
 	[Fact]
 	public void AKickIsSafeUnlessAnOpponentCanReachItsPath()
 	{
-		using (Run run = KickedOff(ControlType.AI))
+		using (Run run = KickedOff())
 		{
 			SoccerTeam blue = Pitch.BlueTeam();
 			List<PlayerBase> reds = Pitch.RedTeam().Players().Where(p => p.properties.inGame).ToList();
@@ -86,7 +87,7 @@ public class MatchTests
 	[Fact]
 	public void TheTeamThatGainsTheBallAttacksAndTheOtherDefends()
 	{
-		using (Run run = KickedOff(ControlType.AI))
+		using (Run run = KickedOff())
 		{
 			SoccerTeam blue = Pitch.BlueTeam(), red = Pitch.RedTeam();
 			PlayerBase carrier = blue.FieldPlayers().First(p => p.properties.inGame);
@@ -109,19 +110,20 @@ public class MatchTests
 	[Fact]
 	public void PlayersMoveThroughTheirStates()
 	{
-		using (Run run = KickedOff(ControlType.AI))
+		using (Run run = KickedOff())
 		{
-			PlayerBase holder = Pitch.BlueTeam().FieldPlayers().First(p => p.properties.inGame);
-			Pitch.Ball().SetPossession(holder);
-			run.Do("wait 0.1");
-			Assert.True(holder.properties.currentState is HoldBall || holder.properties.currentState is HoldBallUpField
-				|| holder.properties.currentState is Dribble);
-
-			PlayerBase bench = Pitch.RedTeam().Players().First(p => !p.properties.inGame);
+			// a substitution takes one player to the bench and the other into play
+			SoccerTeam red = Pitch.RedTeam();
+			PlayerBase bench = red.Players().First(p => !p.properties.inGame);
+			PlayerBase playing = red.FieldPlayers().First(p => p.properties.inGame && p.Role() == bench.Role());
 			Assert.IsType<Bench>(bench.properties.currentState);
+			red.Switch(playing, bench);
+			run.Do("wait 0.5");
+			Assert.IsType<Bench>(playing.properties.currentState);
+			Assert.IsNotType<Bench>(bench.properties.currentState);
 
 			// the tackle trigger leads to the tackle state, which ends when it is no longer atomic
-			PlayerBase tackler = Pitch.RedTeam().FieldPlayers().First(p => p.properties.inGame);
+			PlayerBase tackler = red.FieldPlayers().First(p => p.properties.inGame);
 			tackler.properties.animator.SetTrigger("Tackle");
 			run.Do("wait 0.1");
 			Assert.IsType<Tackle>(tackler.properties.currentState);

@@ -40,7 +40,12 @@ public sealed class Run : IDisposable
 
 	public string[] Errors
 	{
-		get { return log.ToString().Split('\n').Where(l => l.StartsWith("Error")).ToArray(); }
+		get
+		{
+			// an entry runs from its level to the next one, so an exception keeps its stack
+			return System.Text.RegularExpressions.Regex.Split(log.ToString(), "\n(?=Log:|Warning:|Error:)")
+				.Where(e => e.StartsWith("Error")).ToArray();
+		}
 	}
 
 	public static T Find<T>(string name) where T : Component
