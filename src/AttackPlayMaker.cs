@@ -161,6 +161,7 @@ public class AttackPlayMaker : MonoBehaviour {
         var distanceToCancel = Vector3.Distance(position, playerInPossession.Pos());
         if (distanceToCancel > playerInPossession.properties.MaxPassDistance()) {
             marker.Blink();
+            state = State.Idle;
             return;
         }
         if (v3.x < PitchBuilder.instance.pitch.PlayingArea().Width() * 0.05f && receiver == null) {

@@ -165,6 +165,8 @@ public class AttackTests
 			Assert.NotEqual(Color.white, marker.markerSprite.color);
 			run.Do("wait 1");
 			Assert.Equal(Color.white, marker.markerSprite.color);
+			Drag(run, Player(5), Space(Player(5), 8f, 12f));
+			Assert.Single(Designed.actions);
 			Assert.Equal("", string.Join("\n", run.Errors));
 		}
 	}
