@@ -329,9 +329,7 @@ public class AttackTests
 				Assert.Equal(PlayBook.instance.LoadSequence(Blue, 1).count, Designed.count);
 				run.Do("click EditorActionsPanel OnMinus");
 				Assert.Equal(PlayBook.instance.LoadSequence(Blue, 0).count, Designed.count);
-				EditorActionsPanel editor = Run.Find<EditorActionsPanel>("EditorActionsPanel");
-				editor.inputField.text = next.ToString();
-				run.Do("click EditorActionsPanel OnValueChanged");
+				run.Do("type Sequence " + next, "click EditorActionsPanel OnValueChanged");
 				Assert.Equal(2, Designed.count);
 				Assert.Same(Player(2), Designed.GetActions<PassMark>()[0].receiver);
 				Assert.Same(Player(5), Designed.GetActions<PlayerPath>()[0].player);
