@@ -479,7 +479,6 @@ public class Recover : StatePlayer
         player.SetVelocity(Vector3.zero);
 
         player.properties.gas = player.properties.RecoverDuration();
-        player.cooldown = 0;
 
         if (player.onRecover != null)
         {
