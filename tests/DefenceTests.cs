@@ -95,17 +95,23 @@ public class DefenceTests
 			Vector3 start = player.Pos();
 
 			Vector3 first = Mark(run, playMaker, player, mark, 0.4f).Item2;
-			Assert.True(Flat(player.Pos(), first) < 0.01f);
 			DefenceInstruction instruction = (DefenceInstruction)playMaker.sequence.actions.Single();
 			Assert.Same(player, instruction.player);
 			Assert.Same(mark.player1, instruction.player1);
+			Assert.Equal(0.4f, instruction.f, 3);
+			Assert.True(Flat(player.Pos(), instruction.GetTarget()) < 0.01f);
+			Assert.True(Flat(player.Pos(), first) < 0.2f); // the red player took a last step after the mark was drawn
 			Assert.Contains("DefenceActionButton(Clone)", Run.Find<DefencePanel>("DefencePanel").buttons.Select(b => b.name));
 
-			BetweenMark ballMark = playMaker.betweens.Single(m => m.mode == DefenceInstruction.Mode.BallToGoal);
-			Vector3 second = Mark(run, playMaker, player, ballMark, 0.2f).Item2;
+			// a mark between two red players, its middle nearer to it than to any other mark
+			BetweenMark pair = playMaker.betweens.First(m => m.mode == DefenceInstruction.Mode.PlayerToPlayer
+				&& playMaker.betweens.OrderBy(o => o.Distance(Along(m, 0.5f))).First() == m);
+			Mark(run, playMaker, player, pair, 0.5f);
 			DefenceInstruction replaced = (DefenceInstruction)playMaker.sequence.actions.Single();
-			Assert.Equal(DefenceInstruction.Mode.BallToGoal, replaced.mode);
-			Assert.True(Flat(player.Pos(), second) < 0.2f); // the ball settled at its holder's feet after the mark was drawn
+			Assert.NotSame(instruction, replaced);
+			Assert.Equal(DefenceInstruction.Mode.PlayerToPlayer, replaced.mode);
+			Assert.Same(pair.player2, replaced.player2);
+			Assert.True(Flat(player.Pos(), replaced.GetTarget()) < 0.01f);
 
 			run.Do("click DefenceActionButton(Clone) OnClick");
 			Assert.Empty(playMaker.sequence.actions);
@@ -130,14 +136,18 @@ public class DefenceTests
 			Assert.IsType<DefenceInstructionState>(player.properties.currentState);
 			DefenceInstruction instruction = (DefenceInstruction)player.GetCurrentAction();
 			Func<float> off = () => Flat(player.Pos(), Vector3.Lerp(red.Pos(), Blue.HomeGoal().Center(), 0.3f));
-			for (int i = 0; i < 40 && off() > 1f; i++)
+			for (int i = 0; i < 40 && off() > 1.5f; i++)
 			{
 				run.Do("wait 0.1");
 			}
+			// he keeps to the mark while the red player runs (arriving, he trails a running mark by about 1.5)
 			Vector3 redBefore = red.Pos();
-			run.Do("wait 1");
-			Assert.True(Flat(red.Pos(), redBefore) > 1f);
-			Assert.True(off() < 1.5f);
+			for (int i = 0; i < 10; i++)
+			{
+				run.Do("wait 0.1");
+				Assert.True(off() < 2f);
+			}
+			Assert.True(Flat(red.Pos(), redBefore) > 2f);
 
 			// a loose ball next to him: he is the closest and chases it, and once blue has it the instructions end
 			Pitch.Ball().FreePossession();
