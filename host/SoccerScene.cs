@@ -186,7 +186,7 @@ public static class SoccerScene
 		prm.HighPassDistance = 25f;
 		prm.DistanceFromGoalToPassHeader = 10f;
 		prm.MinDistanceForRandomGoalKick = 15f;
-		prm.MinDistanceForSafeGoalKick = 30f;
+		prm.MinDistanceForSafeGoalKick = 40f;
 		prm.DistanceToPlayerPaint = 5f;
 
 		// movement (speeds in m/s, forces as velocity changes, turn rate in rad/s)
@@ -203,7 +203,7 @@ public static class SoccerScene
 		prm.KeeperMaxJumpSpeed = 7f;
 		prm.PlayerScale = 1f;
 		prm.SeparationCoefficient = 10f;
-		prm.ViewDistance = 3f;
+		prm.ViewDistance = 1.5f;
 		prm.bNonPenetrationConstraint = false;
 
 		// kicks (ball speeds in m/s)
