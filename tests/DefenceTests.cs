@@ -215,9 +215,16 @@ public class DefenceTests
 			DefensiveBreak(run);
 			run.Do("click DefenceDone");
 			FieldPlayer tackler = null;
-			for (int i = 0; i < 300 && tackler == null; i++)
+			for (int i = 0; i < 600 && tackler == null; i++)
 			{
 				run.Do("wait 0.02");
+				foreach (string done in new[] { "DefenceDone", "AttackPanel OnDone" })
+				{
+					if (GameObject.Find(done.Split(' ')[0]) != null)
+					{
+						run.Do("click " + done); // play on through the breaks until a tackle can be missed
+					}
+				}
 				FieldPlayer closest = (FieldPlayer)Blue.PlayerClosestToBall();
 				if (GameObject.Find("TackleButton") != null)
 				{
@@ -293,9 +300,16 @@ public class DefenceTests
 			DefensiveBreak(run);
 			run.Do("click DefenceDone");
 			FieldPlayer tackler = null;
-			for (int i = 0; i < 300 && tackler == null; i++)
+			for (int i = 0; i < 600 && tackler == null; i++)
 			{
 				run.Do("wait 0.02");
+				foreach (string done in new[] { "DefenceDone", "AttackPanel OnDone" })
+				{
+					if (GameObject.Find(done.Split(' ')[0]) != null)
+					{
+						run.Do("click " + done); // play on through the breaks until a tackle can be missed
+					}
+				}
 				FieldPlayer closest = Blue.PlayerClosestToBall() as FieldPlayer;
 				if (closest != null && GameObject.Find("TackleButton") != null && closest.DistSqToBall() > 16f)
 				{
@@ -303,6 +317,7 @@ public class DefenceTests
 					tackler = closest;
 				}
 			}
+			Assert.NotNull(tackler);
 			Assert.IsType<Tackle>(tackler.properties.currentState);
 			Assert.False(tackler.isReadyForNextTackle());
 			for (int i = 0; i < 100 && tackler.properties.currentState is Tackle; i++)
