@@ -14,7 +14,7 @@ public static class AttackUI
 		GameObject canvas = new GameObject("Canvas");
 
 		// ---- the pitch under the pointer ----
-		FieldTriggers fieldTriggers = Child(canvas, "FieldTriggers").AddComponent<FieldTriggers>();
+		FieldTriggers fieldTriggers = SoccerScene.Child(canvas, "FieldTriggers").AddComponent<FieldTriggers>();
 
 		// ---- the action renderers and their prefabs ----
 		PlayerActionsRendererFactory renderers = new GameObject("PlayerActionsRendererFactory").AddComponent<PlayerActionsRendererFactory>();
@@ -29,7 +29,7 @@ public static class AttackUI
 		painter.fieldTriggers = fieldTriggers;
 		playMaker.fieldTriggers = fieldTriggers;
 		playMaker.pathPainter = painter;
-		GameObject markerObject = Child(playMakerObject, "PassAreaMarker");
+		GameObject markerObject = SoccerScene.Child(playMakerObject, "PassAreaMarker");
 		PassAreaMarker marker = markerObject.AddComponent<PassAreaMarker>();
 		marker.markerSprite = markerObject.AddComponent<SpriteRenderer>();
 		marker.blinkCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.15f, 1f), new Keyframe(0.3f, 0f), new Keyframe(0.45f, 1f), new Keyframe(0.6f, 0f));
@@ -44,21 +44,21 @@ public static class AttackUI
 		playerMarker.playMaker = playMaker;
 
 		// ---- the attack panel: the action buttons, Done, the breaks, the playbook editor ----
-		GameObject panelObject = Child(canvas, "AttackPanel");
+		GameObject panelObject = SoccerScene.Child(canvas, "AttackPanel");
 		AttackPanel attackPanel = panelObject.AddComponent<AttackPanel>();
 		attackPanel.attackPlayMaker = playMaker;
 		attackPanel.animator = panelObject.AddComponent<Animator>();
-		attackPanel.breaksAnim = Child(panelObject, "Breaks").AddComponent<Animator>();
-		GameObject container = Child(panelObject, "Actions");
+		attackPanel.breaksAnim = SoccerScene.Child(panelObject, "Breaks").AddComponent<Animator>();
+		GameObject container = SoccerScene.Child(panelObject, "Actions");
 		container.AddComponent<HorizontalLayoutGroup>().spacing = 10f;
 		attackPanel.container = container.transform;
-		attackPanel.buttonPrefab = ActionButtonPrefab();
+		attackPanel.buttonPrefab = ActionButtonPrefab("ActionButton");
 		Button(panelObject, "Done", "DONE");
 
-		GameObject editorObject = Child(panelObject, "EditorActionsPanel");
+		GameObject editorObject = SoccerScene.Child(panelObject, "EditorActionsPanel");
 		EditorActionsPanel editor = editorObject.AddComponent<EditorActionsPanel>();
 		editor.attackPlayMaker = playMaker;
-		editor.inputField = Child(editorObject, "Sequence").AddComponent<InputField>();
+		editor.inputField = SoccerScene.Child(editorObject, "Sequence").AddComponent<InputField>();
 		editor.inputField.text = "0";
 		Button(editorObject, "Minus", "-");
 		Button(editorObject, "Plus", "+");
@@ -66,11 +66,11 @@ public static class AttackUI
 		attackPanel.editorPanel = editorObject;
 
 		// ---- the main attack panel: its items show while a sequence plays; the smart button ----
-		GameObject mainObject = Child(canvas, "MainPanelAttack");
+		GameObject mainObject = SoccerScene.Child(canvas, "MainPanelAttack");
 		MainPanelAttack mainPanel = mainObject.AddComponent<MainPanelAttack>();
-		GameObject items = Child(mainObject, "Items");
+		GameObject items = SoccerScene.Child(mainObject, "Items");
 		mainPanel.items = items;
-		GameObject selectorObject = Child(items, "ButtonSelector");
+		GameObject selectorObject = SoccerScene.Child(items, "ButtonSelector");
 		ButtonSelector selector = selectorObject.AddComponent<ButtonSelector>();
 		ButtonDrawer drawer = selectorObject.AddComponent<ButtonDrawer>();
 		selector.drawer = drawer;
@@ -82,9 +82,9 @@ public static class AttackUI
 		items.SetActive(false);
 
 		// ---- the control panel: the player in control and his action ----
-		GameObject controlObject = Child(canvas, "ControlPanel");
+		GameObject controlObject = SoccerScene.Child(canvas, "ControlPanel");
 		ControlPanel controlPanel = controlObject.AddComponent<ControlPanel>();
-		GameObject profileObject = Child(controlObject, "Profile");
+		GameObject profileObject = SoccerScene.Child(controlObject, "Profile");
 		ProfileButton profile = profileObject.AddComponent<ProfileButton>();
 		profile.image = profileObject.AddComponent<Image>();
 		profile.playerName = Text(profileObject, "PlayerName", "");
@@ -95,21 +95,21 @@ public static class AttackUI
 		controlPanel.actionButtonText = controlPanel.actionButton.GetComponentInChildren<Text>(true);
 
 		// ---- the HUD: score, time, the teams, the goal and on-screen messages ----
-		GameObject hudObject = Child(canvas, "HUD");
+		GameObject hudObject = SoccerScene.Child(canvas, "HUD");
 		HUD hud = hudObject.AddComponent<HUD>();
 		hud.controlPanel = controlPanel;
 		hud.actionsPanel = attackPanel;
 		hud.scoreLeftText = Text(hudObject, "ScoreLeft", "0");
 		hud.scoreRightText = Text(hudObject, "ScoreRight", "0");
 		hud.timeText = Text(hudObject, "Time", "");
-		hud.infinity = Child(hudObject, "Infinity").AddComponent<Image>();
+		hud.infinity = SoccerScene.Child(hudObject, "Infinity").AddComponent<Image>();
 		hud.infinity.gameObject.SetActive(false);
 		hud.sequenceText = Text(hudObject, "SequenceName", "");
-		hud.goalPanelAnimator = Child(hudObject, "GoalPanel").AddComponent<Animator>();
-		hud.OnScreenMessagesAnimator = Child(hudObject, "OnScreenMessages").AddComponent<Animator>();
+		hud.goalPanelAnimator = SoccerScene.Child(hudObject, "GoalPanel").AddComponent<Animator>();
+		hud.OnScreenMessagesAnimator = SoccerScene.Child(hudObject, "OnScreenMessages").AddComponent<Animator>();
 		hud.playerHUDTeam = HUDTeam(hudObject, "PlayerTeam", builder.cam);
 		hud.opponentHUDTeam = HUDTeam(hudObject, "OpponentTeam", builder.cam);
-		Child(hudObject, "PauseButton").AddComponent<Restarter>();
+		SoccerScene.Child(hudObject, "PauseButton").AddComponent<Restarter>();
 	}
 
 	// ---- prefabs ----
@@ -120,16 +120,16 @@ public static class AttackUI
 		GameObject root = GameObject.CreatePrefab("PlayerPath");
 		PlayerPathRenderer renderer = root.AddComponent<PlayerPathRenderer>();
 		renderer.line = root.AddComponent<LineRenderer>();
-		renderer.line.sharedMaterial = Blank();
+		renderer.line.sharedMaterial = SoccerScene.Blank();
 		renderer.possessionColor = Color.yellow;
 		renderer.noPossessionColor = Color.white;
 		renderer.possessionColorGrad = Flat(Color.yellow);
 		renderer.noPossessionColorGrad = Flat(Color.white);
-		renderer.headRenderer = Child(root, "Head").AddComponent<SpriteRenderer>();
+		renderer.headRenderer = SoccerScene.Child(root, "Head").AddComponent<SpriteRenderer>();
 		renderer.head = renderer.headRenderer.transform;
-		renderer.startPointRenderer = Child(root, "StartPoint").AddComponent<SpriteRenderer>();
+		renderer.startPointRenderer = SoccerScene.Child(root, "StartPoint").AddComponent<SpriteRenderer>();
 		renderer.startPoint = renderer.startPointRenderer.transform;
-		renderer.endPointRenderer = Child(root, "EndPoint").AddComponent<SpriteRenderer>();
+		renderer.endPointRenderer = SoccerScene.Child(root, "EndPoint").AddComponent<SpriteRenderer>();
 		renderer.endPoint = renderer.endPointRenderer.transform;
 		return root;
 	}
@@ -140,15 +140,15 @@ public static class AttackUI
 		GameObject root = GameObject.CreatePrefab("PassMark");
 		PassMarkRenderer renderer = root.AddComponent<PassMarkRenderer>();
 		renderer.sprite = root.AddComponent<SpriteRenderer>();
-		renderer.line = Child(root, "Line").AddComponent<LineRenderer>();
-		renderer.shadowLine = Child(root, "Shadow").AddComponent<LineRenderer>();
-		renderer.kickhead = Child(root, "KickHead").transform;
+		renderer.line = SoccerScene.Child(root, "Line").AddComponent<LineRenderer>();
+		renderer.shadowLine = SoccerScene.Child(root, "Shadow").AddComponent<LineRenderer>();
+		renderer.kickhead = SoccerScene.Child(root, "KickHead").transform;
 		renderer.possession = Color.yellow;
 		renderer.noPossession = Color.white;
-		renderer.passLineMaterial = Blank();
-		renderer.goalKickLineMaterial = Blank();
+		renderer.passLineMaterial = SoccerScene.Blank();
+		renderer.goalKickLineMaterial = SoccerScene.Blank();
 		renderer.line.sharedMaterial = renderer.passLineMaterial;
-		renderer.shadowLine.sharedMaterial = Blank();
+		renderer.shadowLine.sharedMaterial = SoccerScene.Blank();
 		return root;
 	}
 
@@ -157,17 +157,17 @@ public static class AttackUI
 	{
 		GameObject root = GameObject.CreatePrefab("DefenceInstruction");
 		DefenceInstructionRenderer renderer = root.AddComponent<DefenceInstructionRenderer>();
-		renderer.graphics = Child(root, "Graphics").AddComponent<SpriteRenderer>();
+		renderer.graphics = SoccerScene.Child(root, "Graphics").AddComponent<SpriteRenderer>();
 		renderer.line = root.AddComponent<LineRenderer>();
 		renderer.line.positionCount = 2;
-		renderer.line.sharedMaterial = Blank();
+		renderer.line.sharedMaterial = SoccerScene.Blank();
 		return root;
 	}
 
-	/// <summary>One action in the attack panel's list; a click on it undoes the last action.</summary>
-	static GameObject ActionButtonPrefab()
+	/// <summary>One action in a tactic panel's list (attack or defence); a click on it undoes the last action.</summary>
+	internal static GameObject ActionButtonPrefab(string name)
 	{
-		GameObject root = GameObject.CreatePrefab("ActionButton");
+		GameObject root = GameObject.CreatePrefab(name);
 		PlayerActionButton button = root.AddComponent<PlayerActionButton>();
 		button.image = root.AddComponent<Image>();
 		root.AddComponent<Button>();
@@ -183,7 +183,7 @@ public static class AttackUI
 
 	static ButtonDrawerButton DrawerButton(GameObject parent, string name)
 	{
-		GameObject g = Child(parent, name);
+		GameObject g = SoccerScene.Child(parent, name);
 		ButtonDrawerButton button = g.AddComponent<ButtonDrawerButton>();
 		button.image = g.AddComponent<Image>();
 		button.button = g.AddComponent<Button>();
@@ -193,10 +193,10 @@ public static class AttackUI
 
 	static HUDTeam HUDTeam(GameObject parent, string name, Camera cam)
 	{
-		GameObject g = Child(parent, name);
+		GameObject g = SoccerScene.Child(parent, name);
 		HUDTeam team = g.AddComponent<HUDTeam>();
 		team.canvasGroup = g.AddComponent<CanvasGroup>();
-		team.teamIcon = Child(g, "Icon").AddComponent<Image>();
+		team.teamIcon = SoccerScene.Child(g, "Icon").AddComponent<Image>();
 		team.teamName = Text(g, "Name", "");
 		// seen while the camera shows the whole pitch, gone once it closes in on play
 		team.startFade = 27f;
@@ -207,7 +207,7 @@ public static class AttackUI
 
 	static Button Button(GameObject parent, string name, string label)
 	{
-		GameObject g = Child(parent, name);
+		GameObject g = SoccerScene.Child(parent, name);
 		g.AddComponent<Image>();
 		Button button = g.AddComponent<Button>();
 		Text(g, "Text", label);
@@ -216,16 +216,9 @@ public static class AttackUI
 
 	static Text Text(GameObject parent, string name, string text)
 	{
-		Text t = Child(parent, name).AddComponent<Text>();
+		Text t = SoccerScene.Child(parent, name).AddComponent<Text>();
 		t.text = text;
 		return t;
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject g = new GameObject(name);
-		g.transform.SetParent(parent.transform, false);
-		return g;
 	}
 
 	static Gradient Flat(Color color)
@@ -235,10 +228,5 @@ public static class AttackUI
 			new[] { new GradientColorKey(color, 0f), new GradientColorKey(color, 1f) },
 			new[] { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) });
 		return gradient;
-	}
-
-	static Material Blank()
-	{
-		return new Material(Shader.Find("Standard"));
 	}
 }

@@ -20,32 +20,32 @@ public static class DefenceUI
 		FieldTriggers triggers = GameObject.Find("FieldTriggers").GetComponent<FieldTriggers>();
 
 		// ---- the tactic break's marks: DefencePlayMaker and its panel ----
-		GameObject playMakerObject = Child(root, "DefencePlayMaker");
+		GameObject playMakerObject = SoccerScene.Child(root, "DefencePlayMaker");
 		DefencePlayMaker playMaker = playMakerObject.AddComponent<DefencePlayMaker>();
 		playMaker.betweenMarkPrefab = BetweenMarkPrefab();
 		playMaker.fieldTriggers = triggers;
 
-		GameObject panelObject = Child(root, "DefencePanel");
+		GameObject panelObject = SoccerScene.Child(root, "DefencePanel");
 		DefencePanel panel = panelObject.AddComponent<DefencePanel>();
 		panel.defencePlayMaker = playMaker;
-		panel.buttonPrefab = ActionButtonPrefab();
-		panel.container = Child(panelObject, "DefenceActions").transform;
-		GameObject done = Child(panelObject, "DefenceDone");
+		panel.buttonPrefab = AttackUI.ActionButtonPrefab("DefenceActionButton");
+		panel.container = SoccerScene.Child(panelObject, "DefenceActions").transform;
+		GameObject done = SoccerScene.Child(panelObject, "DefenceDone");
 		done.AddComponent<Image>();
 		done.AddComponent<Button>().onClick.AddListener(panel.OnDone);
 		done.AddComponent<Text>().text = "Done";
 
 		// ---- marking during play ----
-		GameObject realtimeObject = Child(root, "RealtimeDefence");
+		GameObject realtimeObject = SoccerScene.Child(root, "RealtimeDefence");
 		RealtimeDefence realtime = realtimeObject.AddComponent<RealtimeDefence>();
 		realtime.triggers = triggers;
 		realtime.line = Line(realtimeObject);
 
 		// ---- the tackle button, shown while the closest player is ready to tackle ----
-		GameObject mainPanelObject = Child(root, "MainPanelDefence");
+		GameObject mainPanelObject = SoccerScene.Child(root, "MainPanelDefence");
 		MainPanelDefence mainPanel = mainPanelObject.AddComponent<MainPanelDefence>();
-		GameObject items = Child(mainPanelObject, "DefenceItems");
-		GameObject tackleObject = Child(items, "TackleButton");
+		GameObject items = SoccerScene.Child(mainPanelObject, "DefenceItems");
+		GameObject tackleObject = SoccerScene.Child(items, "TackleButton");
 		ButtonDrawerButton tackle = tackleObject.AddComponent<ButtonDrawerButton>();
 		tackle.image = tackleObject.AddComponent<Image>();
 		tackle.button = tackleObject.AddComponent<Button>();
@@ -63,11 +63,11 @@ public static class DefenceUI
 		mainPanel.items = items;
 
 		// ---- substitution: pick a player on the pitch, then a bench player's button ----
-		GameObject playerSelectorObject = Child(root, "PlayerSelector");
+		GameObject playerSelectorObject = SoccerScene.Child(root, "PlayerSelector");
 		PlayerSelector playerSelector = playerSelectorObject.AddComponent<PlayerSelector>();
 		playerSelector.fieldTriggers = triggers;
 
-		GameObject switchObject = Child(root, "SwitchPanel");
+		GameObject switchObject = SoccerScene.Child(root, "SwitchPanel");
 		SwitchPanel switchPanel = switchObject.AddComponent<SwitchPanel>();
 		switchPanel.selector = playerSelector;
 		for (int i = 1; i <= PlayersPerTeam - LineUp; i++)
@@ -84,25 +84,10 @@ public static class DefenceUI
 		GameObject root = GameObject.CreatePrefab("BetweenMark");
 		BetweenMark mark = root.AddComponent<BetweenMark>();
 		mark.line = Line(root);
-		mark.graphics = Child(root, "Graphics").AddComponent<SpriteRenderer>();
+		mark.graphics = SoccerScene.Child(root, "Graphics").AddComponent<SpriteRenderer>();
 		mark.graphics.enabled = false;
 		mark.normalColor = Color.white;
 		mark.ballGoalColor = Color.yellow;
-		return root;
-	}
-
-	/// <summary>The defence panel's button for an added instruction; a click undoes.</summary>
-	static GameObject ActionButtonPrefab()
-	{
-		GameObject root = GameObject.CreatePrefab("DefenceActionButton");
-		PlayerActionButton button = root.AddComponent<PlayerActionButton>();
-		button.image = root.AddComponent<Image>();
-		root.AddComponent<Button>();
-		button.dribbleSprite = new Sprite { name = "dribble" };
-		button.passSprite = new Sprite { name = "pass" };
-		button.kickSprite = new Sprite { name = "kick" };
-		button.runSprite = new Sprite { name = "run" };
-		button.defendSprite = new Sprite { name = "defend" };
 		return root;
 	}
 
@@ -110,15 +95,15 @@ public static class DefenceUI
 
 	static void ProfileButtonObject(GameObject parent, string name)
 	{
-		GameObject g = Child(parent, name);
+		GameObject g = SoccerScene.Child(parent, name);
 		ProfileButton profile = g.AddComponent<ProfileButton>();
 		g.AddComponent<Button>().onClick.AddListener(profile.OnClick);
-		profile.image = Child(g, name + "Image").AddComponent<Image>();
-		profile.playerName = Child(g, name + "Name").AddComponent<Text>();
-		profile.role = Child(g, name + "Role").AddComponent<Text>();
-		profile.shortRole = Child(g, name + "ShortRole").AddComponent<Text>();
-		profile.traits = Child(g, name + "Traits").AddComponent<Text>();
-		profile.staminaSlider = Child(g, name + "Stamina").AddComponent<Slider>();
+		profile.image = SoccerScene.Child(g, name + "Image").AddComponent<Image>();
+		profile.playerName = SoccerScene.Child(g, name + "Name").AddComponent<Text>();
+		profile.role = SoccerScene.Child(g, name + "Role").AddComponent<Text>();
+		profile.shortRole = SoccerScene.Child(g, name + "ShortRole").AddComponent<Text>();
+		profile.traits = SoccerScene.Child(g, name + "Traits").AddComponent<Text>();
+		profile.staminaSlider = SoccerScene.Child(g, name + "Stamina").AddComponent<Slider>();
 	}
 
 	// ---- helpers ----
@@ -128,14 +113,7 @@ public static class DefenceUI
 		LineRenderer line = g.AddComponent<LineRenderer>();
 		line.positionCount = 2;
 		line.startWidth = line.endWidth = 0.3f;
-		line.sharedMaterial = new Material(Shader.Find("Standard"));
+		line.sharedMaterial = SoccerScene.Blank();
 		return line;
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject g = new GameObject(name);
-		g.transform.SetParent(parent.transform, false);
-		return g;
 	}
 }

@@ -30,9 +30,9 @@ public static class MainScene
 		GameObject competitionObject = new GameObject("Competition");
 		Competition competition = competitionObject.AddComponent<Competition>();
 		competition.user = user;
-		competition.groupsPhase = Child(competitionObject, "Groups").AddComponent<GroupsPhase>();
+		competition.groupsPhase = SoccerScene.Child(competitionObject, "Groups").AddComponent<GroupsPhase>();
 		competition.groupsPhase.user = user;
-		competition.knockoutPhase = Child(competitionObject, "Knockout").AddComponent<KnockoutPhase>();
+		competition.knockoutPhase = SoccerScene.Child(competitionObject, "Knockout").AddComponent<KnockoutPhase>();
 		competition.knockoutPhase.user = user;
 		List<TeamData> teams = Teams.Create(competitionObject.transform, 32, playerGraphics);
 		user.competition = competition;
@@ -62,7 +62,7 @@ public static class MainScene
 		teamSelect.competition = competition;
 		teamSelect.user = user;
 		teamSelect.team = teams[0];
-		GameObject teamRow = Child(teamSelect.gameObject, "TeamSelectRow");
+		GameObject teamRow = SoccerScene.Child(teamSelect.gameObject, "TeamSelectRow");
 		teamSelect.layoutGroup = teamRow.AddComponent<HorizontalLayoutGroup>();
 		teamSelect.teamName = Label(teamRow, "TeamSelectName");
 		teamSelect.starsText = Label(teamRow, "TeamSelectStars");
@@ -76,12 +76,12 @@ public static class MainScene
 		squad.selectors = new PlayerSelectorElement[Teams.Roles.Length];
 		for (int i = 0; i < squad.selectors.Length; i++)
 		{
-			GameObject g = Child(squad.gameObject, "SquadPlayer" + (i + 1));
+			GameObject g = SoccerScene.Child(squad.gameObject, "SquadPlayer" + (i + 1));
 			PlayerSelectorElement element = g.AddComponent<PlayerSelectorElement>();
 			element.button = g.AddComponent<Button>();
 			element.roleText = Label(g, "SquadPlayer" + (i + 1) + "Role");
 			element.nameText = Label(g, "SquadPlayer" + (i + 1) + "Name");
-			element.graphicsParent = Child(g, "SquadPlayer" + (i + 1) + "Graphics").transform;
+			element.graphicsParent = SoccerScene.Child(g, "SquadPlayer" + (i + 1) + "Graphics").transform;
 			squad.selectors[i] = element;
 		}
 
@@ -89,13 +89,13 @@ public static class MainScene
 		train.user = user;
 		train.nameText = Label(train.gameObject, "TrainName");
 		train.roleText = Label(train.gameObject, "TrainRole");
-		train.graphicsParent = Child(train.gameObject, "TrainGraphics").transform;
+		train.graphicsParent = SoccerScene.Child(train.gameObject, "TrainGraphics").transform;
 		train.toggleSprites = new[] { new Sprite { name = "CheckOn" }, new Sprite { name = "CheckOff" } };
 		train.abilityElements = new AbilityElement[PlayerData.fieldPlayerAbilities.Count];
 		for (int i = 0; i < train.abilityElements.Length; i++)
 		{
 			string name = "Ability" + (i + 1);
-			GameObject g = Child(train.gameObject, name);
+			GameObject g = SoccerScene.Child(train.gameObject, name);
 			AbilityElement element = g.AddComponent<AbilityElement>();
 			element.user = user;
 			element.button = g.AddComponent<Button>();
@@ -105,7 +105,7 @@ public static class MainScene
 			element.levelMarks = new Image[4];
 			for (int m = 0; m < element.levelMarks.Length; m++)
 			{
-				element.levelMarks[m] = Child(g, name + "Mark" + (m + 1)).AddComponent<Image>();
+				element.levelMarks[m] = SoccerScene.Child(g, name + "Mark" + (m + 1)).AddComponent<Image>();
 			}
 			train.abilityElements[i] = element;
 		}
@@ -114,8 +114,8 @@ public static class MainScene
 		vs.user = user;
 		vs.teamName = Label(vs.gameObject, "VSTeamName");
 		vs.opponentTeamName = Label(vs.gameObject, "VSOpponentName");
-		vs.teamIcon = Child(vs.gameObject, "VSTeamIcon").AddComponent<Image>();
-		vs.opponentTeamIcon = Child(vs.gameObject, "VSOpponentIcon").AddComponent<Image>();
+		vs.teamIcon = SoccerScene.Child(vs.gameObject, "VSTeamIcon").AddComponent<Image>();
+		vs.opponentTeamIcon = SoccerScene.Child(vs.gameObject, "VSOpponentIcon").AddComponent<Image>();
 
 		QualifiedMenu qualified = MenuObject<QualifiedMenu>(managerObject, "QualifiedMenu");
 		qualified.user = user;
@@ -130,21 +130,21 @@ public static class MainScene
 		youWon.user = user;
 		youWon.text = Label(youWon.gameObject, "YouWonMessage");
 		youWon.cups = new[] { new Sprite { name = "GoldCup" }, new Sprite { name = "SilverCup" }, new Sprite { name = "BronzeCup" } };
-		youWon.cupRenderer = Child(youWon.gameObject, "YouWonCup").AddComponent<SpriteRenderer>();
+		youWon.cupRenderer = SoccerScene.Child(youWon.gameObject, "YouWonCup").AddComponent<SpriteRenderer>();
 
 		// the pause popup hides itself while its quit confirm shows, so the two are siblings
 		PausePopup pause = MenuObject<PausePopup>(managerObject, "PausePopup");
-		GameObject quitObject = Child(managerObject, "QuitConfirm");
+		GameObject quitObject = SoccerScene.Child(managerObject, "QuitConfirm");
 		Label(pause.gameObject, "PauseText").text = "Paused";
 		pause.quitConfirmPopup = quitObject.AddComponent<QuitConfirm>();
 		Label(quitObject, "QuitConfirmText").text = "Quit the match? It counts as lost";
 		quitObject.SetActive(false);
 
-		GameObject settingsObject = Child(managerObject, "SettingsPopup");
+		GameObject settingsObject = SoccerScene.Child(managerObject, "SettingsPopup");
 		settingsObject.AddComponent<SettingsPopup>().user = user;
 		Label(settingsObject, "SettingsText").text = "Settings";
 		settingsObject.SetActive(false);
-		GameObject restartObject = Child(managerObject, "RestartConfirmPopup");
+		GameObject restartObject = SoccerScene.Child(managerObject, "RestartConfirmPopup");
 		RestartConfirmPopup restartConfirm = restartObject.AddComponent<RestartConfirmPopup>();
 		Label(restartObject, "RestartConfirmText").text = "Restart the league?";
 		restartObject.SetActive(false);
@@ -158,25 +158,25 @@ public static class MainScene
 		MenuButton(squad.gameObject, "SquadBack", () => MenuManager.instance.Show(mainMenu));
 		MenuButton(train.gameObject, "TrainBack", () => MenuManager.instance.Show(squad));
 
-		GameObject topObject = Child(managerObject, "TopPanel");
+		GameObject topObject = SoccerScene.Child(managerObject, "TopPanel");
 		TopPanel top = topObject.AddComponent<TopPanel>();
 		top.user = user;
 		top.teamName = Label(topObject, "TopTeamName");
 		top.coinsText = Label(topObject, "TopCoins");
-		top.icon = Child(topObject, "TopIcon").AddComponent<Image>();
+		top.icon = SoccerScene.Child(topObject, "TopIcon").AddComponent<Image>();
 
-		GameObject endPanel = Child(managerObject, "EndPanel");
+		GameObject endPanel = SoccerScene.Child(managerObject, "EndPanel");
 		manager.endPanel = endPanel;
 		manager.endPanelText = Label(endPanel, "EndPanelResult");
 		endPanel.SetActive(false);
 
-		GameObject loadingObject = Child(managerObject, "Loading");
+		GameObject loadingObject = SoccerScene.Child(managerObject, "Loading");
 		Loading loading = loadingObject.AddComponent<Loading>();
-		loading.panel = Child(loadingObject, "LoadingPanel");
+		loading.panel = SoccerScene.Child(loadingObject, "LoadingPanel");
 		Label(loading.panel, "LoadingText").text = "Loading...";
 		loading.panel.SetActive(false);
 
-		GameObject leagueEndObject = Child(managerObject, "LeagueEndPanel");
+		GameObject leagueEndObject = SoccerScene.Child(managerObject, "LeagueEndPanel");
 		LeagueEndPanel leagueEnd = leagueEndObject.AddComponent<LeagueEndPanel>();
 		leagueEnd.user = user;
 		leagueEnd.title = Label(leagueEndObject, "LeagueEndTitle");
@@ -197,7 +197,7 @@ public static class MainScene
 	/// <summary>A menu under the manager, hidden until the manager shows it.</summary>
 	static T MenuObject<T>(GameObject parent, string name) where T : Menu
 	{
-		GameObject g = Child(parent, name);
+		GameObject g = SoccerScene.Child(parent, name);
 		T menu = g.AddComponent<T>();
 		g.SetActive(false);
 		return menu;
@@ -206,7 +206,7 @@ public static class MainScene
 	/// <summary>A team's pose: three players in the team's colours and its flag.</summary>
 	static TeamPose Pose(GameObject parent, string name, GameObject playerGraphics)
 	{
-		GameObject g = Child(parent, name);
+		GameObject g = SoccerScene.Child(parent, name);
 		TeamPose pose = g.AddComponent<TeamPose>();
 		pose.playersGraphics = new Transform[3];
 		for (int i = 0; i < pose.playersGraphics.Length; i++)
@@ -215,24 +215,17 @@ public static class MainScene
 			player.name = name + "Player" + (i + 1);
 			pose.playersGraphics[i] = player.transform;
 		}
-		pose.flagRenderer = Child(g, name + "Flag").AddComponent<SpriteRenderer>();
+		pose.flagRenderer = SoccerScene.Child(g, name + "Flag").AddComponent<SpriteRenderer>();
 		return pose;
 	}
 
 	static void MenuButton(GameObject parent, string name, UnityEngine.Events.UnityAction onClick)
 	{
-		Child(parent, name).AddComponent<Button>().onClick.AddListener(onClick);
+		SoccerScene.Child(parent, name).AddComponent<Button>().onClick.AddListener(onClick);
 	}
 
 	static Text Label(GameObject parent, string name)
 	{
-		return Child(parent, name).AddComponent<Text>();
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject g = new GameObject(name);
-		g.transform.SetParent(parent.transform, false);
-		return g;
+		return SoccerScene.Child(parent, name).AddComponent<Text>();
 	}
 }

@@ -487,7 +487,7 @@ public static class SoccerScene
 
 	// ---- helpers ----
 
-	static GameObject Child(GameObject parent, string name)
+	internal static GameObject Child(GameObject parent, string name)
 	{
 		return Child(parent, name, Vector3.zero);
 	}
@@ -500,7 +500,7 @@ public static class SoccerScene
 		return g;
 	}
 
-	static Material Blank()
+	internal static Material Blank()
 	{
 		return new Material(Shader.Find("Standard"));
 	}
