@@ -15,15 +15,7 @@ public static class MainScene
 		GameObject playerGraphics = Teams.GraphicsPrefab("PlayerGraphics");
 
 		// ---- sound ----
-		GameObject audioObject = new GameObject("AudioManager");
-		AudioManager audio = audioObject.AddComponent<AudioManager>();
-		audio.musicSource = audioObject.AddComponent<AudioSource>();
-		audio.effectsSource = audioObject.AddComponent<AudioSource>();
-		audio.clips = new AudioClip[(int)AudioManager.AudioEvent.ActionAdded + 1];
-		for (int i = 0; i < audio.clips.Length; i++)
-		{
-			audio.clips[i] = new AudioClip { name = ((AudioManager.AudioEvent)i).ToString() };
-		}
+		SoccerScene.Audio(null);
 
 		// ---- the user and the competition with its 32 teams ----
 		User user = new GameObject("User").AddComponent<User>();

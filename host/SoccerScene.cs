@@ -112,16 +112,7 @@ public static class SoccerScene
 
 		// ---- what only a match run alone needs (PitchBuilder turns it on then): the sound ----
 		GameObject testEM = new GameObject("testEM");
-		GameObject audio = new GameObject("AudioManager");
-		audio.transform.SetParent(testEM.transform, false);
-		AudioManager audioManager = audio.AddComponent<AudioManager>();
-		audioManager.musicSource = audio.AddComponent<AudioSource>();
-		audioManager.effectsSource = audio.AddComponent<AudioSource>();
-		audioManager.clips = new AudioClip[(int)AudioManager.AudioEvent.ActionAdded + 1];
-		for (int i = 0; i < audioManager.clips.Length; i++)
-		{
-			audioManager.clips[i] = new AudioClip { name = ((AudioManager.AudioEvent)i).ToString() };
-		}
+		Audio(testEM.transform);
 		testEM.SetActive(false);
 		builder.testEM = testEM;
 
@@ -498,6 +489,22 @@ public static class SoccerScene
 		g.transform.SetParent(parent.transform, false);
 		g.transform.localPosition = localPosition;
 		return g;
+	}
+
+	/// <summary>The sound: a music and an effects source, and a blank clip for each event.</summary>
+	internal static AudioManager Audio(Transform parent)
+	{
+		GameObject audio = new GameObject("AudioManager");
+		audio.transform.SetParent(parent, false);
+		AudioManager audioManager = audio.AddComponent<AudioManager>();
+		audioManager.musicSource = audio.AddComponent<AudioSource>();
+		audioManager.effectsSource = audio.AddComponent<AudioSource>();
+		audioManager.clips = new AudioClip[(int)AudioManager.AudioEvent.ActionAdded + 1];
+		for (int i = 0; i < audioManager.clips.Length; i++)
+		{
+			audioManager.clips[i] = new AudioClip { name = ((AudioManager.AudioEvent)i).ToString() };
+		}
+		return audioManager;
 	}
 
 	internal static Material Blank()
