@@ -256,7 +256,7 @@ public class Commands
 			return;
 		}
 		PlayerBase holder = pitch.Ball().PlayerPossession();
-		output.WriteLine("ball " + Position(pitch.Ball().position) + (holder != null ? " held by " + holder.name : ""));
+		output.WriteLine("ball " + Position(pitch.Ball().position) + (holder != null ? " held by " + holder.Team().Color() + " " + holder.name : ""));
 		foreach (SoccerTeam team in new[] { pitch.BlueTeam(), pitch.RedTeam() })
 		{
 			if (team == null)
