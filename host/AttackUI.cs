@@ -53,16 +53,17 @@ public static class AttackUI
 		container.AddComponent<HorizontalLayoutGroup>().spacing = 10f;
 		attackPanel.container = container.transform;
 		attackPanel.buttonPrefab = ActionButtonPrefab("ActionButton");
-		Button(panelObject, "Done", "DONE");
+		Button(panelObject, "Done", "DONE", attackPanel.OnDone);
 
 		GameObject editorObject = SoccerScene.Child(panelObject, "EditorActionsPanel");
 		EditorActionsPanel editor = editorObject.AddComponent<EditorActionsPanel>();
 		editor.attackPlayMaker = playMaker;
 		editor.inputField = SoccerScene.Child(editorObject, "Sequence").AddComponent<InputField>();
 		editor.inputField.text = "0";
-		Button(editorObject, "Minus", "-");
-		Button(editorObject, "Plus", "+");
-		Button(editorObject, "Save", "SAVE");
+		editor.inputField.onEndEdit.AddListener(text => editor.OnValueChanged());
+		Button(editorObject, "Minus", "-", editor.OnMinus);
+		Button(editorObject, "Plus", "+", editor.OnPlus);
+		Button(editorObject, "Save", "SAVE", editor.OnSave);
 		attackPanel.editorPanel = editorObject;
 
 		// ---- the main attack panel: its items show while a sequence plays; the smart button ----
@@ -91,7 +92,7 @@ public static class AttackUI
 		profile.role = Text(profileObject, "Role", "");
 		profile.shortRole = Text(profileObject, "ShortRole", "");
 		controlPanel.profileButton = profile;
-		controlPanel.actionButton = Button(controlObject, "Action", "");
+		controlPanel.actionButton = Button(controlObject, "Action", "", controlPanel.OnAction);
 		controlPanel.actionButtonText = controlPanel.actionButton.GetComponentInChildren<Text>(true);
 
 		// ---- the HUD: score, time, the teams, the goal and on-screen messages ----
@@ -109,7 +110,8 @@ public static class AttackUI
 		hud.OnScreenMessagesAnimator = SoccerScene.Child(hudObject, "OnScreenMessages").AddComponent<Animator>();
 		hud.playerHUDTeam = HUDTeam(hudObject, "PlayerTeam", builder.cam);
 		hud.opponentHUDTeam = HUDTeam(hudObject, "OpponentTeam", builder.cam);
-		SoccerScene.Child(hudObject, "PauseButton").AddComponent<Restarter>();
+		GameObject pauseObject = SoccerScene.Child(hudObject, "PauseButton");
+		pauseObject.AddComponent<Button>().onClick.AddListener(pauseObject.AddComponent<Restarter>().OnClick);
 	}
 
 	// ---- prefabs ----
@@ -170,7 +172,7 @@ public static class AttackUI
 		GameObject root = GameObject.CreatePrefab(name);
 		PlayerActionButton button = root.AddComponent<PlayerActionButton>();
 		button.image = root.AddComponent<Image>();
-		root.AddComponent<Button>();
+		root.AddComponent<Button>().onClick.AddListener(button.OnClick);
 		button.dribbleSprite = new Sprite { name = "Dribble" };
 		button.passSprite = new Sprite { name = "Pass" };
 		button.kickSprite = new Sprite { name = "Kick" };
@@ -187,6 +189,7 @@ public static class AttackUI
 		ButtonDrawerButton button = g.AddComponent<ButtonDrawerButton>();
 		button.image = g.AddComponent<Image>();
 		button.button = g.AddComponent<Button>();
+		button.button.onClick.AddListener(button.OnUp);
 		button.text = Text(g, "Text", "");
 		return button;
 	}
@@ -205,11 +208,12 @@ public static class AttackUI
 		return team;
 	}
 
-	static Button Button(GameObject parent, string name, string label)
+	static Button Button(GameObject parent, string name, string label, UnityEngine.Events.UnityAction onClick)
 	{
 		GameObject g = SoccerScene.Child(parent, name);
 		g.AddComponent<Image>();
 		Button button = g.AddComponent<Button>();
+		button.onClick.AddListener(onClick);
 		Text(g, "Text", label);
 		return button;
 	}

@@ -158,7 +158,7 @@ public class Commands
 		}
 	}
 
-	/// <summary>Types a text into the InputField on that object, in place of what it held.</summary>
+	/// <summary>Types a text into the InputField on that object, in place of what it held, and ends the edit.</summary>
 	void Type(string objectName, string text)
 	{
 		GameObject target = ActiveObjects().FirstOrDefault(g => g.name == objectName);
@@ -169,6 +169,7 @@ public class Commands
 			return;
 		}
 		field.text = text;
+		Logged(() => field.onEndEdit.Invoke(text));
 	}
 
 	/// <summary>Runs an event handler as the engine does: an exception is logged as an error.</summary>

@@ -1,7 +1,7 @@
 // Builds the soccer scene's defence UI in code: what its Unity scene file would hold for the
 // defending side (objects, components and the field values the code reads) and its prefabs. Art is
 // a blank placeholder. Each object has a plain unique name for the host's click commands:
-//   DefenceDone (or DefencePanel OnDone), DefenceActionButton(Clone) OnClick, TackleButton,
+//   DefenceDone (or DefencePanel OnDone), DefenceActionButton(Clone), TackleButton,
 //   SwitchPanel Show true, BenchButton1.
 using System.Collections.Generic;
 using UnityEngine;
@@ -9,7 +9,7 @@ using UnityEngine.UI;
 
 public static class DefenceUI
 {
-	/// <summary>Players a team has (DESIGN.md "Game data") and how many a line-up puts on the pitch.</summary>
+	/// <summary>Players a team has and how many a line-up puts on the pitch.</summary>
 	const int PlayersPerTeam = 8;
 	const int LineUp = 7;
 

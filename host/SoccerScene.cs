@@ -5,7 +5,7 @@ using UnityEngine;
 
 public static class SoccerScene
 {
-	// The pitch (DESIGN.md "Game data"): 45 high, a 12 x 7 hex grid of scale 4.5, so 85.7 wide.
+	// The pitch: 45 high, a 12 x 7 hex grid of scale 4.5, so 85.7 wide.
 	const float FieldHeight = 45f;
 	const float FieldWidth = 85.7f;
 	const float HalfLength = FieldWidth * 0.5f;

@@ -554,6 +554,16 @@ namespace UnityEngine
 				return map.TryGetValue(value, out mapped) ? mapped : value;
 			}
 			Type t = value.GetType();
+			// a listener on a copied component moves to the copy's component, as Unity's persistent listeners do
+			Delegate call = value as Delegate;
+			if (call != null && call.Target != null && map.TryGetValue(call.Target, out mapped)) return Delegate.CreateDelegate(t, mapped, call.Method);
+			if (value is Events.UnityEvent)
+			{
+				object copiedEvent = Activator.CreateInstance(t);
+				FieldInfo listeners = typeof(Events.UnityEvent).GetField("listeners", BindingFlags.Instance | BindingFlags.NonPublic);
+				listeners.SetValue(copiedEvent, CopyValue(listeners.GetValue(value), map, true));
+				return copiedEvent;
+			}
 			if (t.IsPrimitive || t.IsEnum || value is string || t.IsValueType || value is Delegate) return value;
 			if (t.IsArray)
 			{

@@ -54,7 +54,7 @@ public class AttackTests
 		{
 			if (Pitch.Paused())
 			{
-				run.Do(Engine.Objects().Any(g => g.activeInHierarchy && g.name == "AttackPanel") ? "click AttackPanel OnDone" : "click DefencePanel OnDone");
+				run.Do(Engine.Objects().Any(g => g.activeInHierarchy && g.name == "AttackPanel") ? "click Done" : "click DefenceDone");
 			}
 			run.Do("wait 0.5");
 		}
@@ -221,7 +221,7 @@ public class AttackTests
 			Assert.True(panel.IsTriggerSet("Nudge"));
 
 			PlayerBase passer = Designed.actions.Last().player;
-			run.Do("click ActionButton(Clone) OnClick");
+			run.Do("click ActionButton(Clone)");
 			Assert.Equal(full - 1, Designed.actions.Count);
 			Assert.Equal(full - 1, Run.Find<Transform>("Actions").childCount);
 			Assert.Same(passer, PlayMaker.playerInPossession);
@@ -240,7 +240,7 @@ public class AttackTests
 			Tap(run, Player(2).Pos());
 			Tap(run, Space(Player(2), 10f, 25f));
 			Drag(run, Player(5), Pitch.Ball().position);
-			run.Do("click AttackPanel OnDone");
+			run.Do("click Done");
 			Assert.Equal(new[] { 0, 1 }, Designed.GetActions<PassMark>().Select(p => p.order));
 			Assert.Same(Designed.GetActions<PassMark>()[0], Blue.nextPass);
 			Assert.Equal("", string.Join("\n", run.Errors));
@@ -254,7 +254,7 @@ public class AttackTests
 		{
 			Tap(run, Space(Player(5), 8f, 14f, Player(4)));
 			Drag(run, Player(5), Pitch.Ball().position);
-			run.Do("click AttackPanel OnDone");
+			run.Do("click Done");
 			Assert.False(Pitch.Paused());
 			Assert.False(Any<AttackPanel>("AttackPanel").gameObject.activeSelf);
 			var seen = new System.Collections.Generic.HashSet<string>();
@@ -281,7 +281,7 @@ public class AttackTests
 		{
 			Blue.breakNum = SoccerPrm.instance.stopsPerAttack - 1;
 			Tap(run, Player(2).Pos());
-			run.Do("click AttackPanel OnDone");
+			run.Do("click Done");
 			for (int i = 0; i < 10 && Blue.HasActionSequence(); i++)
 			{
 				run.Do("wait 0.5");
@@ -301,9 +301,9 @@ public class AttackTests
 			Vector3 end = Space(Player(5), 14f, 20f, Player(4));
 			Drag(run, Player(5), end);
 			Tap(run, Player(5).Pos());
-			run.Do("click AttackPanel OnDone", "wait 0.3");
+			run.Do("click Done", "wait 0.3");
 			Assert.Same(Player(4), Pitch.Ball().PlayerPossession());
-			run.Do("click Smart OnUp", "wait 0.1");
+			run.Do("click Smart", "wait 0.1");
 			Assert.Null(Pitch.Ball().PlayerPossession());
 			Assert.True(Vector3.Distance(Player(5).Pos(), end) > 5f);
 			Assert.Equal("", string.Join("\n", run.Errors));
@@ -321,15 +321,15 @@ public class AttackTests
 			{
 				Tap(run, Player(2).Pos());
 				Drag(run, Player(5), Space(Player(5), 8f, 12f));
-				run.Do("click EditorActionsPanel OnSave");
+				run.Do("click Save");
 				Assert.True(File.Exists(file));
 				Assert.Equal(next + 1, PlayBook.instance.count);
 
-				run.Do("click EditorActionsPanel OnPlus");
+				run.Do("click Plus");
 				Assert.Equal(PlayBook.instance.LoadSequence(Blue, 1).count, Designed.count);
-				run.Do("click EditorActionsPanel OnMinus");
+				run.Do("click Minus");
 				Assert.Equal(PlayBook.instance.LoadSequence(Blue, 0).count, Designed.count);
-				run.Do("type Sequence " + next, "click EditorActionsPanel OnValueChanged");
+				run.Do("type Sequence " + next);
 				Assert.Equal(2, Designed.count);
 				Assert.Same(Player(2), Designed.GetActions<PassMark>()[0].receiver);
 				Assert.Same(Player(5), Designed.GetActions<PlayerPath>()[0].player);

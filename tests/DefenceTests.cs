@@ -31,7 +31,7 @@ public class DefenceTests
 		{
 			if (GameObject.Find("AttackPanel") != null)
 			{
-				run.Do("click AttackPanel OnDone");
+				run.Do("click Done");
 			}
 			run.Do("wait 0.25");
 		}
@@ -113,7 +113,7 @@ public class DefenceTests
 			Assert.Same(pair.player2, replaced.player2);
 			Assert.True(Flat(player.Pos(), replaced.GetTarget()) < 0.01f);
 
-			run.Do("click DefenceActionButton(Clone) OnClick");
+			run.Do("click DefenceActionButton(Clone)");
 			Assert.Empty(playMaker.sequence.actions);
 			Assert.True(Flat(player.Pos(), start) < 0.01f);
 			Assert.Null(GameObject.Find("DefenceActionButton(Clone)"));
@@ -204,7 +204,7 @@ public class DefenceTests
 				carrier = Blue.Players().FirstOrDefault(p => p.properties.currentState is Recover);
 				if (GameObject.Find("AttackPanel") != null)
 				{
-					run.Do("click AttackPanel OnDone");
+					run.Do("click Done");
 				}
 			}
 			Assert.NotNull(carrier);
@@ -218,7 +218,7 @@ public class DefenceTests
 			for (int i = 0; i < 600 && tackler == null; i++)
 			{
 				run.Do("wait 0.02");
-				foreach (string done in new[] { "DefenceDone", "AttackPanel OnDone" })
+				foreach (string done in new[] { "DefenceDone", "Done" })
 				{
 					if (GameObject.Find(done.Split(' ')[0]) != null)
 					{
@@ -303,7 +303,7 @@ public class DefenceTests
 			for (int i = 0; i < 600 && tackler == null; i++)
 			{
 				run.Do("wait 0.02");
-				foreach (string done in new[] { "DefenceDone", "AttackPanel OnDone" })
+				foreach (string done in new[] { "DefenceDone", "Done" })
 				{
 					if (GameObject.Find(done.Split(' ')[0]) != null)
 					{

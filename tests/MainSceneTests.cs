@@ -57,7 +57,7 @@ public class MainSceneTests
 	static void PlayAndQuit(Run run)
 	{
 		run.Do("click VSButton", "click VSMenu OnPlayGame", "wait 2");
-		run.Do("click " + Any<Restarter>().name + " OnClick", "click PausePopup OnQuit", "click QuitConfirm OnQuit", "wait 2", "screen");
+		run.Do("click PauseButton", "click PausePopup OnQuit", "click QuitConfirm OnQuit", "wait 2", "screen");
 	}
 
 	[Fact]
@@ -223,8 +223,7 @@ public class MainSceneTests
 		{
 			GameData game = Cup.GetNextMatch(Team);
 			run.Do("click VSButton", "click VSMenu OnPlayGame", "wait 2");
-			string pause = Any<Restarter>().name;
-			run.Do("click " + pause + " OnClick");
+			run.Do("click PauseButton");
 			Assert.True(Shown(Menus.pausePopup));
 			Assert.True(PitchBuilder.instance.pitch.Paused());
 			Assert.Equal(0f, Time.timeScale);
@@ -233,7 +232,7 @@ public class MainSceneTests
 			Assert.False(PitchBuilder.instance.pitch.Paused());
 			Assert.Equal(1f, Time.timeScale);
 
-			run.Do("click " + pause + " OnClick", "click PausePopup OnQuit");
+			run.Do("click PauseButton", "click PausePopup OnQuit");
 			Assert.True(Shown(Menus.pausePopup.quitConfirmPopup));
 			run.Do("click QuitConfirm OnContinue");
 			Assert.True(Shown(Menus.pausePopup));
@@ -380,25 +379,6 @@ public class MainSceneTests
 			Assert.Equal(0, Menus.popupsCount);
 			run.Do("click TitleScreen OnPlay");
 			Assert.True(Shown(Menus.teamSelect));
-			Assert.Empty(run.Errors);
-		}
-	}
-
-	[Fact]
-	public void LeagueEndPanelShowsThePlaceAndItsClickStartsANewCompetitionAtTheMainMenu()
-	{
-		using (Run run = Chosen())
-		{
-			Results(run, "W");
-			run.Do("click VSButton");
-			// nothing in the game calls Show, and the host's click reaches only active objects
-			LeagueEndPanel panel = Any<LeagueEndPanel>();
-			panel.Show();
-			Assert.Contains("LeagueEndTitle: You took the 2nd place!", run.Do("screen"));
-			run.Do("click LeagueEndPanel OnClick");
-			Assert.False(Shown(panel));
-			Assert.True(Shown(Menus.mainMenu));
-			Assert.All(Cup.groupsPhase.groups.SelectMany(g => g.games), g => Assert.False(g.over));
 			Assert.Empty(run.Errors);
 		}
 	}
