@@ -4,8 +4,9 @@
  * then attacking while it holds the ball and defending once the opponents take it), scores the
  * spots a supporting attacker can run to and sends him there, and ends a celebration. When the
  * team gains control, or finishes a sequence still holding the ball, the AI plays a sequence from
- * the playbook and a human team stops for a tactic break. It also answers the queries the players'
- * states ask: safe kicks and shots, whom to mark, who is nearest a point, which side is ours.
+ * the playbook and a human team stops for a tactic break (once its breaks are used up, it plays the
+ * playbook as the AI does). It also answers the queries the players' states ask: safe kicks and
+ * shots, whom to mark, who is nearest a point, which side is ours.
  */
 using System;
 using System.Collections.Generic;
@@ -149,7 +150,11 @@ public class SoccerTeam
             activePass = null;
         }
 
-        UpdatePhase();
+        // Before the kick-off (a tutorial lets a field player take the ball then) no one attacks yet.
+        if (pitch.GameOn())
+        {
+            UpdatePhase();
+        }
 
         defender = IsDefending() ? ClosestFieldPlayerToBall() : null;
 
@@ -214,23 +219,24 @@ public class SoccerTeam
             ClearActionSequence();
             if (IsHuman())
             {
+                // The opponents have just started their sequence, and their players act on it in
+                // this step, after the break has begun; the break's Done puts the pitch back as it
+                // was at its start, so they start again from there.
+                opponents.ClearActionSequence();
                 pitch.DesignDefence(this);
             }
         }
     }
 
     /// <summary>
-    /// The AI plays the playbook's best sequence; a human team stops to design one while it has
-    /// breaks left.
+    /// A human team stops to design a sequence while it has breaks left; else, as the AI, it plays
+    /// the playbook's best sequence.
     /// </summary>
     private void NextAttack()
     {
-        if (IsHuman())
+        if (IsHuman() && breakNum < Prm.stopsPerAttack)
         {
-            if (breakNum < Prm.stopsPerAttack)
-            {
-                pitch.DesignAttack(this);
-            }
+            pitch.DesignAttack(this);
             return;
         }
 

@@ -1,6 +1,7 @@
 // Tactic breaks in attack (issue 4), through the soccer scene as the host builds it: taps and
 // drags on the pitch design passes and runs, Done plays them out, the smart button, the playbook
 // editor and the AI's playbook, the HUD, and the debug goal keys.
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -281,13 +282,16 @@ public class AttackTests
 		{
 			Blue.breakNum = SoccerPrm.instance.stopsPerAttack - 1;
 			Tap(run, Player(2).Pos());
+			List<ActionSequence> played = new List<ActionSequence>();
+			Blue.onPlaySequence += played.Add;
 			run.Do("click Done");
-			for (int i = 0; i < 10 && Blue.HasActionSequence(); i++)
+			for (int i = 0; i < 250 && played.Count < 2; i++)
 			{
-				run.Do("wait 0.5");
+				run.Do("wait 0.02");
 			}
-			run.Do("wait 0.5");
-			Assert.Same(Player(2), Pitch.Ball().PlayerPossession());
+			// the design's pass to player 2, then, out of breaks, a sequence from the playbook as the AI plays
+			Assert.Equal(2, played.Count);
+			Assert.Same(Player(2), played[0].actions.OfType<PassMark>().Single().receiver);
 			Assert.False(Pitch.Paused());
 			Assert.Equal("", string.Join("\n", run.Errors));
 		}
@@ -351,7 +355,7 @@ public class AttackTests
 			Assert.True(PlayBook.instance.sequences.Count >= 3);
 			SoccerTeam red = Pitch.RedTeam();
 			Pitch.Ball().SetPossession(red.GetPlayerFromID(4));
-			run.Do("wait 0.1");
+			run.Do("wait 0.1", "click DefenceDone", "wait 0.1"); // blue's defensive break comes first
 			Assert.True(red.HasActionSequence());
 			int played;
 			Assert.True(int.TryParse(Run.Find<UnityEngine.UI.Text>("SequenceName").text, out played));

@@ -127,7 +127,8 @@ public class DefenceTests
 		using (var run = new Run("soccer"))
 		{
 			DefencePlayMaker playMaker = DefensiveBreak(run);
-			BetweenMark mark = GoalMark(playMaker);
+			// a red player without the ball, so that no loose ball draws his marker away
+			BetweenMark mark = playMaker.betweens.Where(m => m.mode == DefenceInstruction.Mode.Goal && m.player1 != Pitch.Ball().PlayerPossession()).OrderBy(m => m.player1.Pos().x).Last();
 			PlayerBase player = Blue.FieldPlayers().OrderBy(p => Flat(p.Pos(), mark.line.GetPosition(0))).First();
 			PlayerBase red = mark.player1;
 			Mark(run, playMaker, player, mark, 0.3f);
@@ -140,14 +141,13 @@ public class DefenceTests
 			{
 				run.Do("wait 0.1");
 			}
-			// he keeps to the mark while the red player runs (arriving, he trails a running mark by about 1.5)
-			Vector3 redBefore = red.Pos();
-			for (int i = 0; i < 10; i++)
+			// he keeps to the mark when the red player moves
+			red.SetPos(red.Pos() + new Vector3(0f, 0f, red.Pos().z > 0 ? -4f : 4f));
+			for (int i = 0; i < 30 && off() > 1.5f; i++)
 			{
 				run.Do("wait 0.1");
-				Assert.True(off() < 2f);
 			}
-			Assert.True(Flat(red.Pos(), redBefore) > 2f);
+			Assert.True(off() < 1.5f);
 
 			// a loose ball next to him: he is the closest and chases it, and once blue has it the instructions end
 			Pitch.Ball().FreePossession();

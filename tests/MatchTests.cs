@@ -9,12 +9,15 @@ public class MatchTests
 {
 	static SoccerPitch Pitch { get { return PitchBuilder.instance.pitch; } }
 
-	/// <summary>The scene's own test match, once it has kicked off.</summary>
-	static Run KickedOff()
+	/// <summary>The scene's own test match, once it has kicked off; blue is the AI unless it is the human.</summary>
+	static Run KickedOff(bool humanBlue = false)
 	{
 		Run run = new Run("soccer");
-		SoccerPrm.instance.blueTeamControl = ControlType.AI;
-		GameObject.Find("Canvas").SetActive(false); // the human's controls: there is no human
+		if (!humanBlue)
+		{
+			SoccerPrm.instance.blueTeamControl = ControlType.AI;
+			GameObject.Find("Canvas").SetActive(false); // the human's controls: there is no human
+		}
 		for (int i = 0; i < 40 && (Pitch == null || !Pitch.GameOn()); i++)
 		{
 			run.Do("wait 0.5");
@@ -23,10 +26,17 @@ public class MatchTests
 		return run;
 	}
 
-	[Fact]
-	public void AnAiMatchPlaysFromKickoffToTheFinalWhistle()
+	/// <summary>
+	/// AI against AI, and blue as a user who only clicks Done at every break (so the keeper's breaks
+	/// run out, and red's attacks start over after each defensive break): play goes on to the
+	/// final whistle, on the pitch.
+	/// </summary>
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void AMatchPlaysFromKickoffToTheFinalWhistle(bool humanBlue)
 	{
-		using (Run run = KickedOff())
+		using (Run run = KickedOff(humanBlue))
 		{
 			List<Kick> kicks = new List<Kick>();
 			HashSet<SoccerTeam> inControl = new HashSet<SoccerTeam>();
@@ -36,9 +46,27 @@ public class MatchTests
 				p.onKick += kicks.Add;
 			}
 			Pitch.onGameOver += g => over = g;
+			Vector3 ballAt = Pitch.Ball().position;
+			PlayerBase holder = null;
+			float moved = Time.time, longestStill = 0f;
 			for (int i = 0; i < 1500 && over == null; i++)
 			{
+				if (Pitch.Paused())
+				{
+					run.Do(Engine.Objects().Any(g => g.activeInHierarchy && g.name == "Done") ? "click Done" : "click DefenceDone");
+				}
 				run.Do("wait 0.2");
+				if (Vector3.Distance(ballAt, Pitch.Ball().position) > 0.3f || holder != Pitch.Ball().PlayerPossession())
+				{
+					ballAt = Pitch.Ball().position;
+					holder = Pitch.Ball().PlayerPossession();
+					moved = Time.time;
+				}
+				longestStill = Mathf.Max(longestStill, Time.time - moved);
+				foreach (Vector3 at in Pitch.BlueTeam().FieldPlayers().Concat(Pitch.RedTeam().FieldPlayers()).Select(p => p.Pos()).Concat(new[] { Pitch.Ball().position }))
+				{
+					Assert.True(Mathf.Abs(at.z) < 24.5f && at.y > -0.01f, "off the pitch at " + at);
+				}
 				foreach (SoccerTeam team in new[] { Pitch.BlueTeam(), Pitch.RedTeam() }.Where(t => t.InControl()))
 				{
 					inControl.Add(team);
@@ -46,6 +74,7 @@ public class MatchTests
 			}
 
 			Assert.NotNull(over);
+			Assert.True(longestStill < 10f, "the ball stood still for " + longestStill + " s");
 			Assert.True(over.over);
 			Assert.True(Pitch.timer.timesUp);
 			Assert.Equal(2, inControl.Count);
