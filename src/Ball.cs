@@ -106,7 +106,7 @@ public class Ball : MonoBehaviour
 	{
 		// Solves v_final² = v² + 2·d·friction and returns (v_final − v)/friction, or −1 when the
 		// square is not positive. With v 2, d 3 and friction 0.5: √7 ≈ 2.65, time ≈ 1.29.
-		float v = force * Time.fixedTime;
+		float v = force;
 		float dist = Vector3.Distance(A, B);
 		float scalar = v * v + 2f * dist * friction;
 		if (scalar <= 0)

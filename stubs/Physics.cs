@@ -140,8 +140,10 @@ namespace UnityEngine
 			}
 			else
 			{
-				// the centre is inside the box: leave through the nearest face
-				Vector3 gap = new Vector3(half.x - Mathf.Abs(local.x), half.y - Mathf.Abs(local.y), half.z - Mathf.Abs(local.z));
+				// the centre is inside the box: leave through the nearest face, but not down through
+				// the bottom of a box that stands on the ground, which is solid too
+				bool grounded = local.y < 0 && t.TransformPoint(box.center).y - half.y < radius;
+				Vector3 gap = new Vector3(half.x - Mathf.Abs(local.x), grounded ? float.MaxValue : half.y - Mathf.Abs(local.y), half.z - Mathf.Abs(local.z));
 				if (gap.x <= gap.y && gap.x <= gap.z) normal = new Vector3(Mathf.Sign(local.x), 0, 0);
 				else if (gap.y <= gap.z) normal = new Vector3(0, Mathf.Sign(local.y), 0);
 				else normal = new Vector3(0, 0, Mathf.Sign(local.z));
