@@ -557,11 +557,11 @@ namespace UnityEngine
 			// a listener on a copied component moves to the copy's component, as Unity's persistent listeners do
 			Delegate call = value as Delegate;
 			if (call != null && call.Target != null && map.TryGetValue(call.Target, out mapped)) return Delegate.CreateDelegate(t, mapped, call.Method);
-			if (value is Events.UnityEvent)
+			Events.UnityEvent sourceEvent = value as Events.UnityEvent;
+			if (sourceEvent != null)
 			{
-				object copiedEvent = Activator.CreateInstance(t);
-				FieldInfo listeners = typeof(Events.UnityEvent).GetField("listeners", BindingFlags.Instance | BindingFlags.NonPublic);
-				listeners.SetValue(copiedEvent, CopyValue(listeners.GetValue(value), map, true));
+				Events.UnityEvent copiedEvent = (Events.UnityEvent)Activator.CreateInstance(t);
+				foreach (Events.UnityAction listener in sourceEvent.listeners) copiedEvent.listeners.Add((Events.UnityAction)CopyValue(listener, map, true));
 				return copiedEvent;
 			}
 			if (t.IsPrimitive || t.IsEnum || value is string || t.IsValueType || value is Delegate) return value;

@@ -10,7 +10,7 @@ namespace UnityEngine.Events
 
 	public class UnityEvent
 	{
-		readonly List<UnityAction> listeners = new List<UnityAction>();
+		internal readonly List<UnityAction> listeners = new List<UnityAction>();
 		public void AddListener(UnityAction call) { listeners.Add(call); }
 		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
 		public void RemoveAllListeners() { listeners.Clear(); }

@@ -220,7 +220,7 @@ public class DefenceTests
 				run.Do("wait 0.02");
 				foreach (string done in new[] { "DefenceDone", "Done" })
 				{
-					if (GameObject.Find(done.Split(' ')[0]) != null)
+					if (GameObject.Find(done) != null)
 					{
 						run.Do("click " + done); // play on through the breaks until a tackle can be missed
 					}
@@ -305,7 +305,7 @@ public class DefenceTests
 				run.Do("wait 0.02");
 				foreach (string done in new[] { "DefenceDone", "Done" })
 				{
-					if (GameObject.Find(done.Split(' ')[0]) != null)
+					if (GameObject.Find(done) != null)
 					{
 						run.Do("click " + done); // play on through the breaks until a tackle can be missed
 					}
