@@ -98,7 +98,7 @@ public class ActionSequence {
         actions.ForEach(action => {
             if (action.player != null && action.player.Team() != team) {
                 action.player = team.GetPlayerFromID(action.player.id);
-                if (action is PassMark) {
+                if (action is PassMark && ((PassMark)action).receiver != null) {
                     var passMark = (PassMark)action;
                     var id = passMark.receiver.id;
                     passMark.receiver = team.GetPlayerFromID(id);

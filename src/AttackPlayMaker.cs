@@ -156,7 +156,10 @@ public class AttackPlayMaker : MonoBehaviour {
         } else {
             receiver = null;
         }
-        if (playerInPossession == receiver) { return; }
+        if (playerInPossession == receiver) {
+            state = State.Idle;
+            return;
+        }
 
         var distanceToCancel = Vector3.Distance(position, playerInPossession.Pos());
         if (distanceToCancel > playerInPossession.properties.MaxPassDistance()) {

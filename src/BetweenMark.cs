@@ -61,7 +61,7 @@ public class BetweenMark : MonoBehaviour {
 
     public void Select() {
         selected = true;
-        if (selectedBetween != null)
+        if (selectedBetween != null && selectedBetween != this)
             selectedBetween.Deselect();
         selectedBetween = this;
         DoUpdate();

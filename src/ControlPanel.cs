@@ -56,6 +56,9 @@ public class ControlPanel : MonoBehaviour {
 	}
 
 	public void OnAction() {
+		if (properties == null) {
+			return;
+		}
 		if (properties.player.Team().IsAttacking()) {
 			ControlTriggers.instance.SetTrigger(ControlTriggers.Trigger.Kick);
 		}

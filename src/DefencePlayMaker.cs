@@ -90,6 +90,7 @@ public class DefencePlayMaker : MonoBehaviour {
 
         var closestPlayer = team.GetClosestPlayerToPosition(v3);
         if (Vector3.Distance(v3, closestPlayer.Pos()) > 5) {
+            selectedPlayer = null;
             return;
         } else {
             selectedPlayer = closestPlayer;

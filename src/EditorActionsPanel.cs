@@ -27,7 +27,12 @@ public class EditorActionsPanel : MonoBehaviour {
 	}
 
 	public void OnValueChanged() {
-		selected = int.Parse(inputField.text);
+		int value;
+		if (!int.TryParse(inputField.text, out value)) {
+			inputField.text = selected.ToString();
+			return;
+		}
+		selected = value;
 		Load();
 	}
 	public void OnSave() {

@@ -93,6 +93,7 @@ public class RealtimeDefence : MonoBehaviour
         if (Vector3.Distance(pos, p1.Pos()) < 50)
         {
             line.SetPosition(1, p1.Pos());
+            line.enabled = true;
             return;
         }
         else

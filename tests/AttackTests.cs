@@ -166,6 +166,11 @@ public class AttackTests
 			Assert.NotEqual(Color.white, marker.markerSprite.color);
 			run.Do("wait 1");
 			Assert.Equal(Color.white, marker.markerSprite.color);
+			// a press away from every player released on the carrier adds nothing, and the next drag still counts
+			Vector3 away = Space(Player(4), 10f, 20f);
+			Assert.All(Blue.Players(), p => Assert.True(Vector3.Distance(p.Pos(), away) > AttackPlayMaker.DISTANCE_TO_CLOSEST_PLAYER_START_PATH));
+			run.Do("down " + At(away), "up " + At(Player(4).Pos()));
+			Assert.Empty(Designed.actions);
 			Drag(run, Player(5), Space(Player(5), 8f, 12f));
 			Assert.Single(Designed.actions);
 			Assert.Equal("", string.Join("\n", run.Errors));
