@@ -164,7 +164,7 @@ public class Competition : MonoBehaviour
 
     public int MatchesLeft(TeamData teamData)
     {
-        if(knockoutPhase == null)
+        if(phase == Phase.Groups)
         {
             return groupsPhase.MatchesLeft(teamData) + 4; 
         }

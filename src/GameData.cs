@@ -36,6 +36,10 @@ public class GameData
         goals = new int[2];
         goals[0] = int.Parse(ht["goal0"].ToString());
         goals[1] = int.Parse(ht["goal1"].ToString());
+        if (ht.ContainsKey("technicalLose"))
+        {
+            technicalLose = int.Parse(ht["technicalLose"].ToString());
+        }
 
         teams = new TeamData[2];
         if (ht.ContainsKey("team0"))
@@ -107,7 +111,7 @@ public class GameData
             {
                 return false;
             }
-            return goals[0] == goals[1];
+            return technicalLose == 0 && goals[0] == goals[1];
         }
     }
 
@@ -173,6 +177,8 @@ public class GameData
 
 
         ret["goal1"] = goals[1];
+
+        ret["technicalLose"] = technicalLose;
 
         if (teams[0] != null)
             ret["team0"] = teams[0].teamName;

@@ -82,7 +82,7 @@ public class GroupsPhase : MonoBehaviour
     {
         this.teams = teams;
 
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < groups.Count; i++)
         {
             if (!groups[i].Load(i, teams)) return false;
         }

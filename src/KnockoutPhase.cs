@@ -169,9 +169,18 @@ public class KnockoutPhase : MonoBehaviour
 
     public int MatchesLeft(TeamData team)
     {
-        if (games == null || (games[4]) == null)
+        if (games == null || !games.ContainsKey(4))
         {
             return 4;
+        }
+
+        if (games[-1][0].HasTeam(team))
+        {
+            if (games[-1][0].over)
+            {
+                return 0;
+            }
+            return 1;
         }
 
         if (games[0][0].HasTeam(team))
@@ -230,7 +239,7 @@ public class KnockoutPhase : MonoBehaviour
 
     public GameData GetNextMatch(TeamData team)
     {
-        if (games == null || (games[4]) == null)
+        if (games == null || !games.ContainsKey(4))
         {
             return null;
         }
@@ -417,6 +426,10 @@ public class KnockoutPhase : MonoBehaviour
                 if (PhaseOver(phase))
                 {
                     phase = 0;
+                    if (!games[0][0].HasTeam(user.team))
+                    {
+                        SimulateGamesInPhase();
+                    }
                     if (onDataChanged != null)
                     {
                         onDataChanged(this);
@@ -595,7 +608,7 @@ public class KnockoutPhase : MonoBehaviour
         PlayerPrefs.DeleteKey("games1");
         PlayerPrefs.DeleteKey("games0");
         PlayerPrefs.DeleteKey("games-1");
-        PlayerPrefs.DeleteKey("KnockoutPhase");
+        PlayerPrefs.DeleteKey("Knockout");
         phase = 4;
         games = new Dictionary<int, List<GameData>>();
         teams = new List<TeamData>();

@@ -35,9 +35,9 @@ public class LeagueEndPanel : MonoBehaviour {
 		AudioManager.instance.Play (AudioManager.AudioEvent.StopMusic);
 		AudioManager.instance.Play (AudioManager.AudioEvent.AtmosBreak);
 
-		int p = 1;
-		// Replaces the %P marker with the place word at index p, e.g. index 1 gives "You took the
-		// 2nd place!".
+		int p = (int)competition.GetRank (user.team) - 1;
+		// Replaces the %P marker with the place word of the user's rank (First is index 0), e.g.
+		// index 1 gives "You took the 2nd place!".
 		title.text = TEMPLATE.Replace ("%P", places[p]);
 		// Indices 0 to 2, the top three places, set Win to true.
 		anim.SetBool ("Win", p <= 2);

@@ -87,16 +87,16 @@ public class TeamData : MonoBehaviour {
 				int v = Random.Range(0, 4);
 				var ability =
 					(player.role == PlayerRole.GoalKeeper) ? PlayerData.keeperAbilities[v] : PlayerData.fieldPlayerAbilities[v];
+				if (player.role == PlayerRole.Attacker &&
+					ability == PlayerData.Ability.TacklePower) {
+					ability = PlayerData.Ability.Speed;
+				}
+				if (player.role == PlayerRole.Defender &&
+					ability == PlayerData.Ability.KickStrength) {
+					ability = PlayerData.Ability.TacklePower;
+				}
 				if (player.UpgradePrice(ability) <= coins &&
 					!player.AbilityMaxed(ability)) {
-					if (player.role == PlayerRole.Attacker &&
-						ability == PlayerData.Ability.TacklePower) {
-						ability = PlayerData.Ability.Speed;
-					}
-					if (player.role == PlayerRole.Defender &&
-						ability == PlayerData.Ability.KickStrength) {
-						ability = PlayerData.Ability.TacklePower;
-					}
 					coins -= player.UpgradePrice(ability);
 					player.IncAbility(ability);
 				}

@@ -34,6 +34,7 @@ public class VSMenu : Menu {
 
         if(gameData == null) {
             Debug.Log("Null gamedata");
+            return;
         }
         TeamData opponent = gameData.GetOpponent(user.team);
         Debug.Log(gameData.ToString());
@@ -42,6 +43,9 @@ public class VSMenu : Menu {
     }
 
     public void OnPlayGame() {
+        if (gameData == null) {
+            return;
+        }
         GameController.instance.PlayGame(gameData, user);
         MenuManager.instance.HideLast();
     }

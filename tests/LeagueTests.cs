@@ -29,6 +29,12 @@ public class LeagueTests
 			league.NewLeague();
 			league.games[0].SetGoals(league.games[0].teams[0], 3, 1);
 			league.games[1].SimulateGame();
+			// a game lost by quitting it at 1-1: no tie, and the quitter is the loser
+			GameData quit = league.games[2];
+			quit.SetGoals(quit.teams[0], 1, 1);
+			quit.over = true;
+			quit.technicalLose = 1;
+			Assert.False(quit.tie);
 
 			LeagueData loaded = new GameObject("Loaded").AddComponent<LeagueData>();
 			loaded.LoadJson(league.ToJSON(), teams);
@@ -36,6 +42,8 @@ public class LeagueTests
 			Assert.Equal(6, loaded.games.Count);
 			Assert.Equal(league.games.Select(g => g.ToString()), loaded.games.Select(g => g.ToString()));
 			Assert.Equal(league.standings, loaded.standings);
+			Assert.Same(quit.teams[0], loaded.games[2].loser);
+			Assert.False(loaded.games[2].tie);
 		}
 	}
 }

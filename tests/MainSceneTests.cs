@@ -217,6 +217,21 @@ public class MainSceneTests
 	}
 
 	[Fact]
+	public void VSMenuWithNoMatchLeftShowsNoOpponentAndPlaysNothing()
+	{
+		using (Run run = Chosen())
+		{
+			Results(run, "QQQ"); // lost to all three: last in the group
+			Assert.Null(Cup.GetNextMatch(Team));
+			string screen = run.Do("click VSButton", "click VSMenu OnPlayGame", "wait 2", "screen");
+			Assert.Contains("VSTeamName: " + Team.teamName, screen);
+			Assert.DoesNotContain("Loading", screen);
+			Assert.Equal(1, UnityEngine.SceneManagement.SceneManager.sceneCount);
+			Assert.Empty(run.Errors);
+		}
+	}
+
+	[Fact]
 	public void PauseContinuesTheMatchOrQuitsItAsLostAndTheEndPanelReturnsToTheMainMenu()
 	{
 		using (Run run = Chosen())
@@ -280,6 +295,7 @@ public class MainSceneTests
 
 			Results(run, "W");
 			Assert.All(groups, g => Assert.All(g.teams, t => Assert.Equal(2, Unplayed(g, t))));
+			Assert.Equal(2 + 4, Cup.MatchesLeft(Team)); // the group's and the most the knockouts hold
 
 			Results(run, "WW");
 			Assert.Equal(Competition.Phase.Knockout, Cup.phase);
@@ -309,8 +325,10 @@ public class MainSceneTests
 	{
 		using (Run run = Chosen())
 		{
-			Results(run, results);
+			Results(run, results.Substring(0, results.Length - 1));
 			KnockoutPhase knockout = Cup.knockoutPhase;
+			Assert.Equal(1, knockout.MatchesLeft(Team)); // the final, or the third-place playoff
+			Results(run, results.Substring(results.Length - 1));
 			foreach (int phase in new[] { 2, 1 })
 			{
 				List<GameData> before = knockout.GetGames(phase * 2);
@@ -319,7 +337,15 @@ public class MainSceneTests
 			Assert.Equal(knockout.GetGames(1).Select(g => g.winner), knockout.GetGames(0)[0].teams);
 			Assert.Equal(knockout.GetGames(1).Select(g => g.loser), knockout.GetGames(-1)[0].teams);
 			Assert.Equal(rank, Rank(Team));
-			Assert.Equal(rank == Competition.Rank.First ? Competition.Phase.Over : Competition.Phase.Knockout, Cup.phase);
+			// the final is played whichever match was the user's last, and the tournament ends
+			Assert.NotNull(knockout.GetGames(0)[0].winner);
+			Assert.Equal(Competition.Phase.Over, Cup.phase);
+
+			// a cleared knockout is gone from the saved progress too
+			knockout.Clear();
+			Assert.False(knockout.Load(Cup.teams));
+			Assert.Null(knockout.GetNextMatch(Team));
+			Assert.Equal(4, knockout.MatchesLeft(Team));
 			Assert.Empty(run.Errors);
 		}
 	}
