@@ -104,17 +104,18 @@ public class Ball : MonoBehaviour
 	public float friction { get { return sphereCollider.sharedMaterial.dynamicFriction; } }
 	public float TimeToCoverDistance(Vector3 A, Vector3 B, float force)
 	{
-		// Solves v_final² = v² + 2·d·friction and returns (v_final − v)/friction, or −1 when the
-		// square is not positive. With v 2, d 3 and friction 0.5: √7 ≈ 2.65, time ≈ 1.29.
+		// Solves v_final² = v² − 2·d·friction and returns (v − v_final)/friction, or −1 when the
+		// square is not positive (the ball stops short). With v 2, d 3 and friction 0.5: √1 = 1,
+		// time = 2.
 		float v = force;
 		float dist = Vector3.Distance(A, B);
-		float scalar = v * v + 2f * dist * friction;
+		float scalar = v * v - 2f * dist * friction;
 		if (scalar <= 0)
 		{
 			return -1f;
 		}
 		float v_final = Mathf.Sqrt(scalar);
-		float time = (v_final - v) / friction;
+		float time = (v - v_final) / friction;
 		return time;
 	}
 
@@ -141,11 +142,11 @@ public class Ball : MonoBehaviour
 		Vector3 x1 = position;
 		Vector3 x2 = velocity * time;
 
-		// Adds ½·friction·t² along the velocity direction: velocity (4,0,0), t 2 and friction 0.5
-		// give an offset of 8 + 1 = 9 along x.
+		// Takes ½·friction·t² off along the velocity direction: velocity (4,0,0), t 2 and friction
+		// 0.5 give an offset of 8 − 1 = 7 along x.
 		float scalar = 0.5f * friction * time * time;
 		Vector3 x3 = scalar * velocity.normalized;
-		return x1 + x2 + x3;
+		return x1 + x2 - x3;
 	}
 
 	public float TimeToReachLine(Vector3 startPoint, Vector3 endPoint)

@@ -10,6 +10,7 @@ public class Bench : GlobalFieldPlayerState
     public override void OnEnter()
     {
         base.OnEnter();
+        if (player == null) return;
         player.Steering().SeekOff();
         player.Steering().SetTarget(player.Pitch().Bench().center);
     }
@@ -17,6 +18,7 @@ public class Bench : GlobalFieldPlayerState
     public override void OnUpdate()
     {
         base.OnUpdate();
+        if (player == null) return;
         // Arrive steering runs until the target is reached. After that the player is held still on
         // every update while still tracking the ball.
         if (!player.AtTarget())

@@ -48,6 +48,7 @@ public class DefenceInstructionState : GlobalFieldPlayerState
     {
         player.Steering().ArriveOff();
         player.Steering().PursuitOff();
+        player.Steering().SeekOff();
     }
 
     override public bool OnMessage(PlayerBase e, Telegram telegram)

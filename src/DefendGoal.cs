@@ -29,10 +29,10 @@ public class DefendGoal : GlobalFieldPlayerState
 
         if(!player.Pitch().GoalKeeperHasBall())
         {
-            // The flag is true when this player is farther from the home goal than the defender,
-            // and false when there is no defender. Example: distances of 12 and 8 set it true.
+            // The flag is true when this player is nearer the home goal than the defender, and
+            // false when there is no defender. Example: distances of 8 and 12 set it true.
             if(player.Team().Defender() != null)
-                animator.SetBool(CLOSEST_TO_GOAL_THAN_DEFENDER, player.DistToHomeGoal() > player.Team().Defender().DistToHomeGoal());
+                animator.SetBool(CLOSEST_TO_GOAL_THAN_DEFENDER, player.DistToHomeGoal() < player.Team().Defender().DistToHomeGoal());
             else
                 animator.SetBool(CLOSEST_TO_GOAL_THAN_DEFENDER, false);
         }

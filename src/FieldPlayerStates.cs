@@ -293,7 +293,7 @@ public class PassMarkPass : GlobalFieldPlayerState
 
     private void Pass()
     {
-        PassMark pass = (PassMark)player.GetCurrentAction();
+        PassMark pass = player.GetCurrentAction() as PassMark;
 
         if (pass == null)
         {

@@ -43,7 +43,7 @@ public class GlobalFieldPlayerState : StatePlayer
     {
         base.OnUpdate();
 
-        if (player.Pitch().Paused()) return;
+        if (player == null || player.Pitch().Paused()) return;
 
         if (!player.properties.inGame)
         {

@@ -155,7 +155,7 @@ public class GoalKeeper : PlayerBase
         // Reach is the distance run at MaxSpeedWithoutBall during the ball's travel time from
         // kick.from to kick.target, plus the ball and keeper radii.
         float dist = properties.MaxSpeedWithoutBall() * ballArriveTime + Pitch().Ball().radius + BRadius();
-        if(dist < Vector3.Distance(kick.target, Pos()))
+        if(dist >= Vector3.Distance(kick.target, Pos()))
         {
             return true;
         }

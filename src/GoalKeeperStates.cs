@@ -7,7 +7,7 @@ public class BenchGoal : GlobalKeeperState
     {
         base.OnEnter();
 
-        if (!player.Pitch().GameOn())
+        if (player != null && !player.Pitch().GameOn())
             player.Steering().SetTarget(player.HomeRegion().center);
     }
 
@@ -15,6 +15,7 @@ public class BenchGoal : GlobalKeeperState
     {
         base.OnUpdate();
 
+        if (player == null) return;
         if (!player.AtTarget())
         {
             player.Steering().ArriveOn();
@@ -106,7 +107,7 @@ public class GlobalKeeperState : StatePlayer
         if (player.Team().IsDefending() && !player.Ball().InPossession() && !player.Pitch().Paused() && player.Pitch().GameOn())  //keeper je defenzivny - pskusim posudit pripadny strel
         {
             float time = player.Ball().TimeToReachGoal(player.Team().HomeGoal());
-            if (time > 0.3f)
+            if (time > 0.3f || time < 0f)
             {
                 return false;
             }

@@ -102,7 +102,7 @@ public abstract class MovingEntity : BaseGameEntity
     /// </summary>
     public bool IsSpeedMaxedOut()
     {
-        return maxSpeed * maxSpeed >= velocity.sqrMagnitude;
+        return maxSpeed * maxSpeed <= velocity.sqrMagnitude;
     }
 
     public float Speed()

@@ -165,6 +165,9 @@ public class PitchBuilder : MonoBehaviour {
 
 	// Update is called once per frame
 	void Update () {
+		if (pitch == null) {
+			return;
+		}
 		if (Input.GetKeyDown(KeyCode.P)){
 			Debug.Log("Simulate Goal");
 			pitch.RedGoal().IncGoal();

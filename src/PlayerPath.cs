@@ -127,7 +127,7 @@ public class PlayerPath : PlayerAction
 
     public float EvaluateLengthLeft()
     {
-        return EvaluateLengthLeft(count - 1);
+        return EvaluateLengthLeft(count);
     }
 
     public bool HasDirectionChange()

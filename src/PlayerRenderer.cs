@@ -297,6 +297,7 @@ public class PlayerRenderer : MonoBehaviour
             return;
         }
 
+        player.onKick -= OnKick;
         if (player is FieldPlayer)
         {
             ((FieldPlayer)player).onTackle -= OnTackle;

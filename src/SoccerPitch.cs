@@ -148,7 +148,7 @@ public class SoccerPitch
     		}
         ball.FreePossession();
 
-        if (redScored)
+        if (redScored || redTeam == null)
         {
           blueTeam.onCelebrateOver += OnCelebrateOver;
           blueTeam.Celebrate();
@@ -342,7 +342,7 @@ public class SoccerPitch
   public SoccerTeam GetHumanTeam() {
   	if(blueTeam.IsHuman()) {
   		return blueTeam;
-  	}else if(redTeam.IsHuman()) {
+  	}else if(redTeam != null && redTeam.IsHuman()) {
   		return redTeam;
   	}
   	return null;

@@ -80,7 +80,7 @@ public class StatePlayer : StateSoccer
             GetPlayer(animator);
         }
 
-        if (animator == null)
+        if (animator == null || player == null)
         {
             return;
         }

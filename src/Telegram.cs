@@ -85,11 +85,11 @@ public class Telegram : IComparable
         Telegram first = this;
         Telegram second = (Telegram)o2;
 
-        // Inside the time window, order falls back to the hash difference, which is 0 only when
-        // the hashes match.
+        // Inside the time window, order falls back to the order of the hashes, which is 0 only
+        // when the hashes match.
         if(Mathf.Abs(first.DispatchTime - second.DispatchTime) < SmallestDelay)
         {
-            return first.GetHashCode() - second.GetHashCode();
+            return first.GetHashCode().CompareTo(second.GetHashCode());
         }
 
         // Otherwise the earlier dispatch sorts first; this branch never returns 0.

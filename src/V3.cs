@@ -7,6 +7,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public static class V3
@@ -45,6 +46,7 @@ public static class V3
 		T2 = Vector3.zero;
 
 		Vector3 s = P - C;
+		s.y = 0;
 		// Works only in XZ, and T1 and T2 keep y 0. When P lies on or inside the circle, both stay
 		// zero and false is returned.
 		float l = s.sqrMagnitude;
@@ -170,7 +172,7 @@ public static class V3
 		// Drops the first and last characters, such as the parentheses of Vector3.ToString, then
 		// expects three comma-separated floats.
 		string[] trimmedString = str.Remove(str.Length - 1).Remove(0, 1).Split(',');
-		return new Vector3(float.Parse(trimmedString[0]), float.Parse(trimmedString[1]), float.Parse(trimmedString[2]));
+		return new Vector3(float.Parse(trimmedString[0], CultureInfo.InvariantCulture), float.Parse(trimmedString[1], CultureInfo.InvariantCulture), float.Parse(trimmedString[2], CultureInfo.InvariantCulture));
 	}
 
 	public static Vector3 Parse(object o)

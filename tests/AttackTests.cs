@@ -203,6 +203,10 @@ public class AttackTests
 			Assert.Same(Player(2), pass.receiver);
 			Assert.Equal(Designed.actions.IndexOf(pass) - 1, Designed.actions.IndexOf(toBall));
 			Assert.Same(Player(2), PlayMaker.playerInPossession);
+
+			// the length left (under 2.5 a drag is a tap) runs to the path's last point
+			PlayerPath bent = new PlayerPath { positions = new[] { Vector3.zero, new Vector3(3f, 0f, 0f), new Vector3(3f, 0f, 4f) } };
+			Assert.Equal(7f, bent.EvaluateLengthLeft());
 			Assert.Equal("", string.Join("\n", run.Errors));
 		}
 	}

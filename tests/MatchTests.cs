@@ -10,9 +10,10 @@ public class MatchTests
 	static SoccerPitch Pitch { get { return PitchBuilder.instance.pitch; } }
 
 	/// <summary>The scene's own test match, once it has kicked off; blue is the AI unless it is the human.</summary>
-	static Run KickedOff(bool humanBlue = false)
+	static Run KickedOff(bool humanBlue = false, ControlType red = ControlType.AI)
 	{
 		Run run = new Run("soccer");
+		SoccerPrm.instance.redTeamControl = red;
 		if (!humanBlue)
 		{
 			SoccerPrm.instance.blueTeamControl = ControlType.AI;
@@ -110,6 +111,61 @@ public class MatchTests
 			// a shot finds a way past a player who stands off the line to the goal
 			reds[1].SetPos(new Vector3(-10, 0, 15));
 			Assert.NotNull(blue.CanShoot(new Vector3(-25, 0, 0), 30));
+		}
+	}
+
+	[Fact]
+	public void ALooseBallSlowsUnderFrictionAndStopsShortOfAFarLine()
+	{
+		using (Run run = KickedOff())
+		{
+			Ball ball = Pitch.Ball();
+			Assert.Equal(0.5f, ball.friction);
+			// from 4 a second over 12 it slows to 2, which takes 4 s; 20 away it stops short
+			Assert.Equal(4f, ball.TimeToCoverDistance(Vector3.zero, new Vector3(12f, 0f, 0f), 4f), 3);
+			Assert.Equal(-1f, ball.TimeToCoverDistance(Vector3.zero, new Vector3(20f, 0f, 0f), 4f));
+			// in 2 s it covers 4·2 − ½·0.5·2² = 7
+			Assert.Equal(ball.position.x + 7f, ball.FuturePositionVelocity(new Vector3(4f, 0f, 0f), 2f).x, 3);
+		}
+	}
+
+	[Fact]
+	public void APlayerNearerHisGoalThanTheTeamsDefenderIsFlaggedSoInDefendGoal()
+	{
+		using (Run run = KickedOff())
+		{
+			SoccerTeam blue = Pitch.BlueTeam();
+			Pitch.Ball().SetPossession(Pitch.RedTeam().FieldPlayers().First(p => p.properties.inGame));
+			run.Do("wait 0.1");
+			PlayerBase defender = blue.Defender();
+			List<PlayerBase> others = blue.FieldPlayers().Where(p => p.properties.inGame && p != defender).ToList();
+			Assert.Contains(others, p => p.DistToHomeGoal() < defender.DistToHomeGoal());
+			foreach (PlayerBase p in others)
+			{
+				p.cooldown = 0;
+				Animator animator = p.properties.animator;
+				animator.GetBehaviour<DefendGoal>().OnStateUpdate(animator, default(AnimatorStateInfo), 1);
+				Assert.Equal(p.DistToHomeGoal() < defender.DistToHomeGoal(), animator.GetBool("ClosestToGoalThanDefender"));
+			}
+			Assert.Empty(run.Errors);
+		}
+	}
+
+	[Fact]
+	public void WithNoRedTeamABallInBluesGoalGoesBackToBluesKeeper()
+	{
+		using (Run run = KickedOff(red: ControlType.Furniture))
+		{
+			Assert.Null(Pitch.RedTeam());
+			Pitch.Ball().FreePossession();
+			Pitch.Ball().PlaceAtPosition(Pitch.BlueGoal().Center() + new Vector3(1f, 0f, 0f));
+			for (int i = 0; i < 40 && Pitch.Ball().PlayerPossession() != Pitch.BlueTeam().Keeper(); i++)
+			{
+				run.Do("wait 0.25");
+			}
+			Assert.Equal(1, Pitch.BlueGoal().NumGoalsScored());
+			Assert.Same(Pitch.BlueTeam().Keeper(), Pitch.Ball().PlayerPossession());
+			Assert.Empty(run.Errors);
 		}
 	}
 
