@@ -20,9 +20,9 @@ public class GroupsPhase : MonoBehaviour
 
         for (int i = 0; i < groupsCount; i++)
         {
-            LeagueData al = gameObject.AddComponent<LeagueData>();
-            al.user = user;
-            groups.Add(al);
+            LeagueData league = gameObject.AddComponent<LeagueData>();
+            league.user = user;
+            groups.Add(league);
         }
     }
 

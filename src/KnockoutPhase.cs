@@ -495,9 +495,7 @@ public class KnockoutPhase : MonoBehaviour
 
         foreach (GameData gameData in games)
         {
-            Dictionary<string, object> dic = gameData.ToHashtable();
-
-            ret.Add(dic);
+            ret.Add(gameData.ToHashtable());
         }
 
         return ret;
@@ -510,8 +508,7 @@ public class KnockoutPhase : MonoBehaviour
         List<GameData> games = new List<GameData>();
         foreach (Dictionary<string, object> dic in gamesList)
         {
-            GameData gameData = new GameData(dic, allTeams);
-            games.Add(gameData);
+            games.Add(new GameData(dic, allTeams));
         }
         return games;
     }

@@ -44,9 +44,9 @@ public class LeagueData : MonoBehaviour
     }
 
 
-    internal TeamData GetTeamByName(string v)
+    internal TeamData GetTeamByName(string teamName)
     {
-        return teams.Find(team => team.teamName == v);
+        return teams.Find(team => team.teamName == teamName);
     }
 
     internal int GetGoals(TeamData team)
@@ -207,10 +207,7 @@ public class LeagueData : MonoBehaviour
         List<object> gamesData = new List<object>();
         foreach (GameData gameData in games)
         {
-            Dictionary<string, object> dic = gameData.ToHashtable();
-
-
-            gamesData.Add(dic);
+            gamesData.Add(gameData.ToHashtable());
 
         }
         ret["games"] = gamesData;
@@ -222,8 +219,8 @@ public class LeagueData : MonoBehaviour
     public void LoadJson(string json, List<TeamData> allTeams)
     {
         Debug.Log("Load Group");
-        Dictionary<string, object> ret = (Dictionary<string, object>)MiniJSON.Json.Deserialize(json);
-        List<object> names = (List<object>)ret["teams"];
+        Dictionary<string, object> dict = (Dictionary<string, object>)MiniJSON.Json.Deserialize(json);
+        List<object> names = (List<object>)dict["teams"];
         teams = new List<TeamData>();
         foreach (string teamName in names)
         {
@@ -234,11 +231,10 @@ public class LeagueData : MonoBehaviour
             Debug.Log(team.teamName);
         }
         games = new List<GameData>();
-        List<object> gamesList = (List<object>)ret["games"];
+        List<object> gamesList = (List<object>)dict["games"];
         foreach (Dictionary<string, object> dic in gamesList)
         {
-            GameData gameData = new GameData(dic, allTeams);
-            games.Add(gameData);
+            games.Add(new GameData(dic, allTeams));
         }
 
         if (onDataChanged != null)
@@ -254,8 +250,7 @@ public class LeagueData : MonoBehaviour
 
     public void Save()
     {
-        string json = ToJSON();
-        PlayerPrefs.SetString("LeagueData", json);
+        PlayerPrefs.SetString("LeagueData", ToJSON());
     }
 
     public void Save(int i)

@@ -13,10 +13,10 @@ public class RestartConfirmPopup : MonoBehaviour {
   
     private Result result;
 
-    internal void Show(User user, System.Action<Result> show) {
+    internal void Show(User user, System.Action<Result> onClose) {
         result = Result.Cancel;
         gameObject.SetActive(true);
-        this.onClose = show;
+        this.onClose = onClose;
         this.user = user;
         MenuManager.instance.popupsCount++;
     }
