@@ -32,8 +32,8 @@ public class ActionSequence {
 
     public Vector3 initialBallPosition {
         get {
-            var pitchDict = (Dictionary<string, object>)initialState["ball"];
-            return V3.Parse(pitchDict["position"]);
+            var ballDict = (Dictionary<string, object>)initialState["ball"];
+            return V3.Parse(ballDict["position"]);
         }
     }
 
@@ -49,11 +49,10 @@ public class ActionSequence {
         foreach (var action in actions) {
             jsonActions.Add(action.ToDict());
         }
-        var result = new Dictionary<string, object>(){
+        return new Dictionary<string, object>(){
                 {"actions" , jsonActions},
                 {"initialState", initialState},
         };
-        return result;
     }
 
     public List<T> GetActions<T>() {

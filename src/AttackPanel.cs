@@ -59,10 +59,10 @@ public class AttackPanel : MonoBehaviour {
 		gameObject.SetActive(false);
 	}
 
-	private void ActionAdded(PlayerAction PlayerAction) {
+	private void ActionAdded(PlayerAction action) {
 		GameObject newObj = Instantiate(buttonPrefab, container);
 		PlayerActionButton pap = newObj.GetComponent<PlayerActionButton>();
-		pap.Set(PlayerAction);
+		pap.Set(action);
 		pap.onClick += OnClick;
 		buttons.Add(pap);
 

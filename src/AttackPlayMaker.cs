@@ -161,8 +161,8 @@ public class AttackPlayMaker : MonoBehaviour {
             return;
         }
 
-        var distanceToCancel = Vector3.Distance(position, playerInPossession.Pos());
-        if (distanceToCancel > playerInPossession.properties.MaxPassDistance()) {
+        var passDistance = Vector3.Distance(position, playerInPossession.Pos());
+        if (passDistance > playerInPossession.properties.MaxPassDistance()) {
             marker.Blink();
             state = State.Idle;
             return;
@@ -306,8 +306,8 @@ public class AttackPlayMaker : MonoBehaviour {
         if (sequence.actions.Count <= 0) {
             return;
         }
-        var deserialized = sequence.ToDict();
-        string result = MiniJSON.Json.Serialize(deserialized);
+        var dict = sequence.ToDict();
+        string result = MiniJSON.Json.Serialize(dict);
         var retSequence = new ActionSequence(team, PlayBook.JsonSequenceToDict(result));
         retSequence.actions.RemoveAt(sequence.actions.Count() - 1);
         LoadActionSequence(retSequence);
@@ -321,8 +321,8 @@ public class AttackPlayMaker : MonoBehaviour {
         if (sequence.actions.Count <= 0) {
             return;
         }
-        var deserialized = sequence.ToDict();
-        string result = MiniJSON.Json.Serialize(deserialized);
+        var dict = sequence.ToDict();
+        string result = MiniJSON.Json.Serialize(dict);
 
         var retSequence = new ActionSequence(team, PlayBook.JsonSequenceToDict(result));
         int index = retSequence.actions.FindLastIndex(a => a is T);

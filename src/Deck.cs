@@ -78,7 +78,7 @@ public class Deck : MonoBehaviour {
     }
   }
 
-  public int GenterateInGameSerial(PlayerProperties playerProperties){
+  public int GenerateInGameSerial(PlayerProperties playerProperties){
     // Position among in-game players in list order: with A in, B out and C in, C gets 1. A player
     // not in the game gets -1.
     return inGamePlayers.IndexOf(playerProperties);

@@ -66,7 +66,7 @@ public class DefenceInstructionRenderer : MonoBehaviour
         graphics.enabled = false;
     }
 
-    void OnClear(PlayerAction PlayerAction)
+    void OnClear(PlayerAction action)
     {
         defenceInstruction.onValueChanged -= OnValueChanged;
         defenceInstruction.onClear -= OnClear;

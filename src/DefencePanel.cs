@@ -37,10 +37,10 @@ public class DefencePanel : MonoBehaviour {
 		gameObject.SetActive(false);
 	}
 
-	private void ActionAdded(PlayerAction PlayerAction) {
+	private void ActionAdded(PlayerAction action) {
 		GameObject newObj = Instantiate(buttonPrefab, container);
 		PlayerActionButton pap = newObj.GetComponent<PlayerActionButton>();
-		pap.Set(PlayerAction);
+		pap.Set(action);
 		pap.onClick += OnClick;
 		buttons.Add(pap);
 	}

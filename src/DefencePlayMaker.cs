@@ -144,8 +144,8 @@ public class DefencePlayMaker : MonoBehaviour {
             var teamDict = (Dictionary<string, object>)sequence.initialState[selectedPlayer.Team().Color().ToString()];
             var deckDict = (Dictionary<string, object>)teamDict["deck"];
             var playerDict = (Dictionary<string, object>)deckDict[selectedPlayer.ID().ToString()];
-            var positionSt = (Dictionary<string, object>)playerDict["player"];
-            var position = (Vector3)positionSt["position"];
+            var entityDict = (Dictionary<string, object>)playerDict["player"];
+            var position = (Vector3)entityDict["position"];
             selectedPlayer.SetPos(position);
         }
 

@@ -77,8 +77,7 @@ public class PassMark : PlayerAction
 
     public Kick GetKick()
     {
-        Kick k = new Kick(player, receiver, endPosition, player.properties.MaxPassForce());
-        return k;
+        return new Kick(player, receiver, endPosition, player.properties.MaxPassForce());
     }
 
     public override Dictionary<string, object> ToDict()

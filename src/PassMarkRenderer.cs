@@ -127,7 +127,7 @@ public class PassMarkRenderer : MonoBehaviour
     }
 
 
-    void OnClear(PlayerAction PlayerAction)
+    void OnClear(PlayerAction action)
     {
         if (passMark != null)
         {

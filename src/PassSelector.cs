@@ -13,7 +13,7 @@ using UnityEngine;
 public class PassSelector
 {
     public PlayerBase sender;
-    public int receiverI;
+    public int receiverIndex;
     List<PlayerBase> ballProximity;
     
     public float startTime;
@@ -70,7 +70,7 @@ public class PassSelector
             this.sender = sender;
             CollectProximity();
             // Selection starts at the teammate nearest the ball.
-            receiverI = 0;
+            receiverIndex = 0;
             timer = Time.time;
             pressed = true;
         }
@@ -84,9 +84,9 @@ public class PassSelector
     {
         if (Time.time - timer > switchTime)
         {
-            receiverI++;
+            receiverIndex++;
             // Wraps around; with three candidates the index goes 0, 1, 2, 0.
-            receiverI %= ballProximity.Count;
+            receiverIndex %= ballProximity.Count;
             timer = Time.time;
         }
     }
@@ -101,18 +101,18 @@ public class PassSelector
         get
         {
             // Si no han seleccionado a nadie, ni hay lista, devuelve null
-            if(receiverI == -1 || ballProximity == null || ballProximity.Count-1 < receiverI)
+            if(receiverIndex == -1 || ballProximity == null || ballProximity.Count-1 < receiverIndex)
             {
                 // Null after Clear, or when the index is past the end of the list.
                 return null;
             }
 
-            return ballProximity[receiverI];
+            return ballProximity[receiverIndex];
         }
     }
 
     public void Clear()
     {
-        receiverI = -1;
+        receiverIndex = -1;
     }
 }

@@ -39,7 +39,7 @@ public class PlayBook : MonoBehaviour
         Debug.Log(count + " sequences on disk");
     }
 
-    public string LoadSequneceJson(int i)
+    public string LoadSequenceJson(int i)
     {
         var loadObj = Resources.Load(ResourcePath(i));
         if (loadObj == null)
@@ -47,8 +47,7 @@ public class PlayBook : MonoBehaviour
             return null;
         }
         var textAsset = loadObj as TextAsset;
-        string json = textAsset.text;
-        return json;
+        return textAsset.text;
 
     }
 
@@ -76,8 +75,7 @@ public class PlayBook : MonoBehaviour
 
     public ActionSequence LoadActionSequence(SoccerTeam team, Dictionary<string, object> dict)
     {
-        ActionSequence actionSequence = new ActionSequence(team, dict);
-        return actionSequence;
+        return new ActionSequence(team, dict);
     }
 
     public static Dictionary<string, object> JsonSequenceToDict(string json)
@@ -87,7 +85,7 @@ public class PlayBook : MonoBehaviour
 
     public ActionSequence LoadSequence(SoccerTeam team, int i)
     {
-        string json = LoadSequneceJson(i);
+        string json = LoadSequenceJson(i);
         return SequenceFromJSON(team, json);
     }
 
@@ -103,10 +101,10 @@ public class PlayBook : MonoBehaviour
 
     public int SaveActionSequence(ActionSequence actionSequence)
     {
-        int path = this.count;
+        int index = this.count;
         Dictionary<string, object> dict = actionSequence.ToDict();
-        SaveSequenceJson(path, Json.Serialize(dict));
-        return path;
+        SaveSequenceJson(index, Json.Serialize(dict));
+        return index;
     }
 
     public int LoadAll(SoccerTeam team)

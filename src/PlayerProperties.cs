@@ -77,7 +77,7 @@ public class PlayerProperties : MonoBehaviour {
 	/// </summary>
 	public int inGameSerial {
 		get {
-			return player.Team ().deck.GenterateInGameSerial (this);
+			return player.Team ().deck.GenerateInGameSerial (this);
 		}
 	}
 

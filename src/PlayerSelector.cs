@@ -11,9 +11,8 @@ public class PlayerSelector : MonoBehaviour {
         fieldTriggers.onDown += OnFieldClick;
     }
 
-    public void OnFieldClick(Vector3 v3)
+    public void OnFieldClick(Vector3 clickPos)
     {
-        var clickPos = v3;
         PlayerBase closestPlayer = PitchBuilder.instance.pitch.GetTeam(PitchBuilder.instance.color).GetClosestPlayerToPosition(clickPos);
         if (selectedPlayer == closestPlayer)
         {

@@ -19,9 +19,9 @@ public class SwitchPanel : MonoBehaviour {
 		gameObject.SetActive(show);
 		if (show) {
 			Deck deck = PitchBuilder.instance.GetDeck();
-			var ppGet = deck.GetFreePlayers();
+			var freePlayers = deck.GetFreePlayers();
 			for (int k = 0; k < buttons.Length; k++) {
-				buttons[k].SetPlayer(ppGet[k]);
+				buttons[k].SetPlayer(freePlayers[k]);
 			}
 		}
 	}

@@ -36,10 +36,10 @@ public class Tutorializer : MonoBehaviour {
         }
         // The playbook plays it as it is, so, as the playbook does with its own sequences, the
         // player who holds the ball first passes it to the one the sequence starts with.
-        PlayerBase possesor = team.Pitch().Ball().PlayerPossession();
+        PlayerBase possessor = team.Pitch().Ball().PlayerPossession();
         PlayerBase startPossessionPlayer = team.GetPlayerFromID(s.StartPossessionId());
-        if (possesor != null && possesor != startPossessionPlayer) {
-            s.Insert(0, PlayerActionsFactory.instance.CreatePassMark(possesor, startPossessionPlayer, possesor.Pos(), startPossessionPlayer.Pos()));
+        if (possessor != null && possessor != startPossessionPlayer) {
+            s.Insert(0, PlayerActionsFactory.instance.CreatePassMark(possessor, startPossessionPlayer, possessor.Pos(), startPossessionPlayer.Pos()));
         }
         return s;
     }
