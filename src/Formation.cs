@@ -17,8 +17,8 @@ public class Formation : MonoBehaviour {
   public PlayerRole[] positions;//position on the line starting at left corner
   public PlayerBase[] players;//players occupying that position
 
-  public int x = 6;
-  public int z = 3;
+  public int x = SoccerPitch.NumRegionsHorizontal;
+  public int z = SoccerPitch.NumRegionsVertical;
   private int _defenders = 0;
   public int defenders{get{return _defenders;} private set{_defenders = value;}}
   private int _midfielders = 0;

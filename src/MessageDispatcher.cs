@@ -59,7 +59,7 @@ public class MessageDispatcher
 
 		Telegram telegram = new Telegram(0, sender, receiver, msg, additionalInfo);
 
-		if (delay <= 0.0f)
+		if (delay <= SEND_MSG_IMMEDIATELY)
 		{
 			if (SoccerPrm.instance != null && SoccerPrm.instance.logTelegrams)
 			{

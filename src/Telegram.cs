@@ -57,7 +57,7 @@ public class Telegram : IComparable
         Telegram second = (Telegram)o;
 
         return Mathf.Abs(first.DispatchTime - second.DispatchTime) < SmallestDelay && first.Sender == second.Sender
-            && first.Receiver == second.Receiver && (first.Msg == second.Msg || ((int)first.Msg == 0 && second.Msg == MessageTypes.Msg_None));
+            && first.Receiver == second.Receiver && (first.Msg == second.Msg || (first.Msg == MessageTypes.Msg_ReceiveBall && second.Msg == MessageTypes.Msg_None));
     }
 
     public override int GetHashCode()
