@@ -1,7 +1,7 @@
 /*
  * Keeps one shared list per element type in a static dictionary keyed by the type's name. Every
- * AutoList<T> instance for the same T reads and writes the same list, and ClearAll drops every
- * list at once.
+ * AutoList<T> instance for the same T reads and writes the same list, and ClearAll drops that
+ * type's list.
  */
 using UnityEngine;
 using System.Collections.Generic;
@@ -42,9 +42,9 @@ public class AutoList<T>
 	/// @desc returns the list of all members of this type
 	public List<T> GetAllMembers()
 	{
-		List<T> type = getList();
-		if (type != null)
-			return type;
+		List<T> list = getList();
+		if (list != null)
+			return list;
 
 		return new List<T>();		
 	}

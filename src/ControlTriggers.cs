@@ -30,7 +30,7 @@ public class ControlTriggers {
         }
     }
 
-    public bool TriggerIsOnDown(Trigger trigger) {
+    public bool IsTapTrigger(Trigger trigger) {
         return !TriggerResetOnUp(trigger);
     }
 
@@ -49,7 +49,7 @@ public class ControlTriggers {
         if (!triggers.ContainsKey(trigger)) {
             return false;
         }
-        if (TriggerIsOnDown(trigger)) {
+        if (IsTapTrigger(trigger)) {
             // Tap triggers expire: one set at time 10 reads true until 11.5 and false afterwards,
             // though the entry stays until reset.
             if (Time.time - triggers[trigger] > triggerOnTime) {

@@ -65,7 +65,7 @@ public class LineSmoother : MonoBehaviour {
         // times i+0.25, i+0.5 and i+0.75. Gaps shorter than two segments add nothing.
         int segCount = (int)(distance/segmentSize);
         for (int j = 1; j < segCount; j++) {
-          float curveTimeInBetween = (float)j / (float)segCount + (float)i;
+          float curveTimeInBetween = (float)j / segCount + i;
           Vector3 curvePos = new Vector3(curveX.Evaluate(curveTimeInBetween), curveY.Evaluate(curveTimeInBetween), curveZ.Evaluate(curveTimeInBetween));
           outputPoints.Add(curvePos);
         }

@@ -20,8 +20,8 @@ public class DebugPaint : MonoBehaviour {
     if (points == null) {
       return;
     }
-    foreach (var bar in points.Values) {
-      Gizmos.DrawSphere(bar, 10f);
+    foreach (var point in points.Values) {
+      Gizmos.DrawSphere(point, 10f);
     }
   }
 }

@@ -70,8 +70,7 @@ public class FieldTriggers : EventTrigger {
     Ray ray = PitchBuilder.instance.cam.ScreenPointToRay(position);
     float dist;
     if (plane.Raycast(ray, out dist)) {
-      Vector3 point = ray.GetPoint(dist);
-      return point;
+      return ray.GetPoint(dist);
     }
     return Vector3.one * float.MaxValue;
   }

@@ -10,12 +10,12 @@ public class HexCell : MonoBehaviour
     public Material highlightMaterial;
     public Material normalMaterial;
 
-    public static readonly float OUTER_RADIUS_MULTILIER = Mathf.Sqrt(3) / 2;
+    public static readonly float OUTER_RADIUS_MULTIPLIER = Mathf.Sqrt(3) / 2;
 
     //The radius is the distance from the center point to a vertex
     public float outerRadius = 1;
 
-    public float innerRadius { get { return outerRadius * OUTER_RADIUS_MULTILIER; } }
+    public float innerRadius { get { return outerRadius * OUTER_RADIUS_MULTIPLIER; } }
 
     public void SetCoordinates(int x, int z)
     {
@@ -30,7 +30,7 @@ public class HexCell : MonoBehaviour
 
     void Reposition()
     {
-        transform.localPosition = new Vector3(x * (innerRadius * 2f) + (((z + 1) % 2) * innerRadius) - innerRadius, outerRadius * 0.5f + ((float)z * outerRadius * 1.5f), 0f);
+        transform.localPosition = new Vector3(x * (innerRadius * 2f) + (((z + 1) % 2) * innerRadius) - innerRadius, outerRadius * 0.5f + (z * outerRadius * 1.5f), 0f);
     }
 
     public Vector3 center { get { return transform.position; } }

@@ -53,9 +53,9 @@ public class HexGrid : MonoBehaviour
         return cellsDict[id];
     }
 
-    public HexCell GetCell(int x, int y)
+    public HexCell GetCell(int x, int z)
     {
-        return cells[CellIndex(x, y)];
+        return cells[CellIndex(x, z)];
     }
 
     public HexCell GetHexForPosition(Vector3 position)

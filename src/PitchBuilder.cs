@@ -102,7 +102,7 @@ public class PitchBuilder : MonoBehaviour {
 		hexGrid.Build();
 
 
-		fieldWidth = HexCell.OUTER_RADIUS_MULTILIER * 2 * (hexGrid.width - 1) * hexGrid.scale; 
+		fieldWidth = HexCell.OUTER_RADIUS_MULTIPLIER * 2 * (hexGrid.width - 1) * hexGrid.scale; 
 
 
 		Ball ball = CreateBall(); // created before the pitch, which needs the ball

@@ -12,7 +12,7 @@ public class PlayerMarker : MonoBehaviour {
     {
         get
         {
-            return new Vector3(0, 7.5f+Mathf.Sin(Time.unscaledTime*5)*1, 0);
+            return new Vector3(0, 7.5f+Mathf.Sin(Time.unscaledTime*5), 0);
         }
     }
 

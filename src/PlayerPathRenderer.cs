@@ -46,8 +46,7 @@ public class PlayerPathRenderer : MonoBehaviour
                 Vector3 p = playerPath.positionsConverted[pi];
                 head.transform.position = p;
                 Vector3 vec = (p - playerPath.positionsConverted[playerPath.positionsConverted.Length / 2 + 1]).normalized;
-                Quaternion rot = Quaternion.LookRotation(vec, Vector3.up);
-                head.rotation = rot;
+                head.rotation = Quaternion.LookRotation(vec, Vector3.up);
             }
         }
 

@@ -161,20 +161,20 @@ public class PlayerRenderer : MonoBehaviour
         staminaMeter.value = player.properties.stamina;
         if (player.Role() == PlayerRole.GoalKeeper)
         {
-            float goalKeeperRender;
+            float angle;
             if (!player.inPossession)
             {
                 Vector3 dir = player.Ball().position - player.Pos();
                 dir.Normalize();
-                goalKeeperRender = Mathf.Atan2(dir.z, dir.x) * Mathf.Rad2Deg;
+                angle = Mathf.Atan2(dir.z, dir.x) * Mathf.Rad2Deg;
             }
             else
             {
                 Vector3 dir = player.Team().OpponentsGoal().Center() - player.Pos();
                 dir.Normalize();
-                goalKeeperRender = Mathf.Atan2(dir.z, dir.x) * Mathf.Rad2Deg;
+                angle = Mathf.Atan2(dir.z, dir.x) * Mathf.Rad2Deg;
             }
-            graphics.rotation = Quaternion.Euler(90, 0, goalKeeperRender);
+            graphics.rotation = Quaternion.Euler(90, 0, angle);
         }
         else
         {

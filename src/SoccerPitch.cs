@@ -397,8 +397,7 @@ public class SoccerPitch
   	}
   	int i = Prm.hexGrid.width - 1 - 2 * (regionId / NumRegionsVertical);
   	int j = Prm.hexGrid.height - 2 * (1 + regionId % NumRegionsVertical);
-  	HexCell hex = Prm.hexGrid.GetCell(i,j);
-  	return hex;
+  	return Prm.hexGrid.GetCell(i,j);
   }
   
   public void DesignAttack(SoccerTeam team) {

@@ -79,8 +79,7 @@ public static class V3
 		// Vertical speed adds ½·g·t² to the rise before dividing by t: a level target 10 away with
 		// g 9.81 and t 1 gives horizontal 10 and vertical 4.905.
 		float verticalSpeed = (verticalSigned + (0.5f * gravityBase.magnitude * Mathf.Pow(timeToTarget, 2))) / timeToTarget;
-		Vector3 resultLaunchVelocity = (horizontalVector.normalized * horizontalSpeed) - (gravityBase.normalized * verticalSpeed);
-		return resultLaunchVelocity;
+		return (horizontalVector.normalized * horizontalSpeed) - (gravityBase.normalized * verticalSpeed);
 	}
 
 	public static Vector3[] HitTargetBySpeed(Vector3 startPosition, Vector3 targetPosition, Vector3 gravityBase, float launchSpeed)
@@ -93,10 +92,10 @@ public static class V3
 		float horizontalSquared = Mathf.Pow(horizontalMagnitude, 2);
 		float launchSpeedSquared = Mathf.Pow(launchSpeed, 2);
 		float launchSpeedQuad = Mathf.Pow(launchSpeed, 4);
-		float gravitySigned = gravityBase.magnitude;
+		float gravityMagnitude = gravityBase.magnitude;
 		// Discriminant v⁴ − g(g·x² + 2·y·v²) of the launch-angle equation; a negative value means
 		// this speed cannot reach the target.
-		float underTheRadical = launchSpeedQuad - gravityBase.magnitude * ((gravitySigned * horizontalSquared) + (2 * verticalSigned * launchSpeedSquared));
+		float underTheRadical = launchSpeedQuad - gravityBase.magnitude * ((gravityMagnitude * horizontalSquared) + (2 * verticalSigned * launchSpeedSquared));
 
 		Vector3[] results = new Vector3[2];
 		if (underTheRadical < 0)
@@ -110,8 +109,8 @@ public static class V3
 			float[] T = new float[2];
 			// T holds the tangents of the two launch angles; results[0] is always the flatter arc
 			// and results[1] the steeper one.
-			T[0] = (launchSpeedSquared - Mathf.Sqrt(launchSpeedQuad - gravitySigned * (gravitySigned * horizontalSquared + 2 * verticalSigned * launchSpeedSquared))) / (gravitySigned * horizontalMagnitude);//plus or minus version
-			T[1] = (launchSpeedSquared + Mathf.Sqrt(launchSpeedQuad - gravitySigned * (gravitySigned * horizontalSquared + 2 * verticalSigned * launchSpeedSquared))) / (gravitySigned * horizontalMagnitude);//plus or minus version
+			T[0] = (launchSpeedSquared - Mathf.Sqrt(launchSpeedQuad - gravityMagnitude * (gravityMagnitude * horizontalSquared + 2 * verticalSigned * launchSpeedSquared))) / (gravityMagnitude * horizontalMagnitude);//plus or minus version
+			T[1] = (launchSpeedSquared + Mathf.Sqrt(launchSpeedQuad - gravityMagnitude * (gravityMagnitude * horizontalSquared + 2 * verticalSigned * launchSpeedSquared))) / (gravityMagnitude * horizontalMagnitude);//plus or minus version
 
 			float[] angle = new float[2];
 			angle[0] = Mathf.Atan(T[0]);
@@ -135,7 +134,7 @@ public static class V3
 		float verticalSigned = verticalVector.magnitude * Mathf.Sign(Vector3.Dot(verticalVector, -gravityBase));
 		float cosAngle = Mathf.Cos(Mathf.Deg2Rad * limitAngle);
 		float sinAngle = Mathf.Sin(Mathf.Deg2Rad * limitAngle);
-		float gravitySigned = gravityBase.magnitude;
+		float gravityMagnitude = gravityBase.magnitude;
 
 		// If the target's slope is steeper than the launch angle, no speed at that angle reaches
 		// it.
@@ -145,39 +144,35 @@ public static class V3
 		}
 
 		// With x 10, y 0, angle 45 and g 9.81: √49.05 ≈ 7.0, times 1.414 gives about 9.9.
-		float v_0 = (1f / Mathf.Cos(Mathf.Deg2Rad * limitAngle)) * Mathf.Sqrt((0.5f * gravitySigned * Mathf.Pow(horizontalMagnitude, 2)) / (horizontalMagnitude * Mathf.Tan(Mathf.Deg2Rad * limitAngle) - verticalSigned));
-		Vector3 resultLaunchVelocity = (horizontalVector.normalized * cosAngle - gravityBase.normalized * sinAngle) * v_0;
-		return resultLaunchVelocity;
+		float v_0 = (1f / Mathf.Cos(Mathf.Deg2Rad * limitAngle)) * Mathf.Sqrt((0.5f * gravityMagnitude * Mathf.Pow(horizontalMagnitude, 2)) / (horizontalMagnitude * Mathf.Tan(Mathf.Deg2Rad * limitAngle) - verticalSigned));
+		return (horizontalVector.normalized * cosAngle - gravityBase.normalized * sinAngle) * v_0;
 	}
 
 	public static Vector3 GetHorizontalVector(Vector3 AtoB, Vector3 gravityBase)
 	{
-		Vector3 horizontalVector;
 		// The two cross products give a direction across gravity in the plane of AtoB; projecting
 		// onto it strips the gravity part.
 		Vector3 left = Vector3.Cross(AtoB, gravityBase);
 		left = Vector3.Cross(gravityBase, left);
-		horizontalVector = Vector3.Project(AtoB, left);
-		return horizontalVector;
+		return Vector3.Project(AtoB, left);
 	}
 
 	public static Vector3 GetVerticalVector(Vector3 AtoB, Vector3 gravityBase)
 	{
-		Vector3 verticalVector = Vector3.Project(AtoB, gravityBase);
-		return verticalVector;
+		return Vector3.Project(AtoB, gravityBase);
 	}
 
 	public static Vector3 V3FromString(string str)
 	{
 		// Drops the first and last characters, such as the parentheses of Vector3.ToString, then
 		// expects three comma-separated floats.
-		string[] trimmedString = str.Remove(str.Length - 1).Remove(0, 1).Split(',');
-		return new Vector3(float.Parse(trimmedString[0], CultureInfo.InvariantCulture), float.Parse(trimmedString[1], CultureInfo.InvariantCulture), float.Parse(trimmedString[2], CultureInfo.InvariantCulture));
+		string[] parts = str.Remove(str.Length - 1).Remove(0, 1).Split(',');
+		return new Vector3(float.Parse(parts[0], CultureInfo.InvariantCulture), float.Parse(parts[1], CultureInfo.InvariantCulture), float.Parse(parts[2], CultureInfo.InvariantCulture));
 	}
 
 	public static Vector3 Parse(object o)
 	{
-		if (o is string|| o is String)
+		if (o is string)
 		{
 			return V3FromString((string)o);
 		}
