@@ -56,14 +56,14 @@ public class Ball : MonoBehaviour
 		else
 		{
 			//goalkeeper offsets toward the goal
-			Vector3 ballPos = playerPossession.Team().OpponentsGoal().Center() - playerPossession.Pos();
-			ballPos.Normalize();
+			Vector3 toGoal = playerPossession.Team().OpponentsGoal().Center() - playerPossession.Pos();
+			toGoal.Normalize();
 			// A keeper holds the ball 0.5 units from their position toward the opponents' goal
 			// centre.
-			transform.position = playerPossession.Pos() + ballPos * 0.5f + Vector3.up * this.radius;
+			transform.position = playerPossession.Pos() + toGoal * 0.5f + Vector3.up * this.radius;
 		}
 
-		Vector3 localUp = Vector3.Cross(playerPossession.Heading(), Vector3.up);
+		Vector3 rollAxis = Vector3.Cross(playerPossession.Heading(), Vector3.up);
 		// Below a height of 1 the ball is rolled here with physics rotation frozen; higher up,
 		// rotation goes back to the rigidbody.
 		if (this.position.y < 1f)
@@ -71,7 +71,7 @@ public class Ball : MonoBehaviour
 			rigid.freezeRotation = true;
 			// With speed 5, deltaTime 0.02 and radius 0.11 the angle is sin(0.0207 rad), about
 			// 1.19 degrees of roll this frame.
-			transform.RotateAround(transform.position, localUp, -Mathf.Sin(playerPossession.Speed() * 0.3f * Time.deltaTime * this.radius * 2 * Mathf.PI) * Mathf.Rad2Deg);
+			transform.RotateAround(transform.position, rollAxis, -Mathf.Sin(playerPossession.Speed() * 0.3f * Time.deltaTime * this.radius * 2 * Mathf.PI) * Mathf.Rad2Deg);
 		}
 		else
 		{
@@ -115,8 +115,7 @@ public class Ball : MonoBehaviour
 			return -1f;
 		}
 		float v_final = Mathf.Sqrt(scalar);
-		float time = (v - v_final) / friction;
-		return time;
+		return (v - v_final) / friction;
 	}
 
 	/// <summary>
@@ -166,8 +165,7 @@ public class Ball : MonoBehaviour
 			// 선의 연장선 어디에서도 만나지 않음.
 			return -1;
 		}
-		float time = TimeToCoverDistance(position, new Vector3(P.x, 0, P.y), Velocity().magnitude);
-		return time;
+		return TimeToCoverDistance(position, new Vector3(P.x, 0, P.y), Velocity().magnitude);
 	}
 
 	public Vector2 GoalHitPoint(Goal goal, out bool ok)
@@ -280,7 +278,7 @@ public class Ball : MonoBehaviour
 
 		// Outside play and the tutorial only a GoalKeeper may hold the ball; anyone else leaves it
 		// loose, and the team updates below are skipped.
-		if ((!PitchBuilder.instance.pitch.GameOn() && !PitchBuilder.instance.pitch.InTutorial() && !(player is GoalKeeper)))
+		if (!PitchBuilder.instance.pitch.GameOn() && !PitchBuilder.instance.pitch.InTutorial() && !(player is GoalKeeper))
 		{
 			//don't need possession during a goal or throw-in
 			playerPossession = null;
@@ -343,7 +341,7 @@ public class Ball : MonoBehaviour
 			int ID = int.Parse(dict["possession"].ToString());
 			// IDs below 1000 are looked up in the blue team, all others in the red team.
 			SoccerTeam team = ID < 1000 ? PitchBuilder.instance.pitch.BlueTeam() : PitchBuilder.instance.pitch.RedTeam();
-			PlayerBase possessionPlayer = team.GetPlayerFromID(int.Parse(dict["possession"].ToString()));
+			PlayerBase possessionPlayer = team.GetPlayerFromID(ID);
 
 			// This goes through the same game-state check, so a field player may not get the ball
 			// back outside play.

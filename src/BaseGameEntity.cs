@@ -10,7 +10,7 @@ public class BaseGameEntity : MonoBehaviour
 {
 	private static int nextValidId = 0;
 	public int id;
-	bool flag;
+	bool tagged;
 	protected float boundingRadius;
 
 	public static SoccerPrm Prm { get { return SoccerPrm.instance; } }
@@ -41,7 +41,7 @@ public class BaseGameEntity : MonoBehaviour
 	{
 		this.boundingRadius = 0.0f;
 		scale = Vector3.one;
-		flag = false;
+		tagged = false;
 		this.id = id;
 	}
 
@@ -55,9 +55,9 @@ public class BaseGameEntity : MonoBehaviour
 
 	public int ID() { return id; }
 
-	public bool IsTagged() { return flag; }
-	public void Tag() { flag = true; }
-	public void UnTag() { flag = false; }
+	public bool IsTagged() { return tagged; }
+	public void Tag() { tagged = true; }
+	public void UnTag() { tagged = false; }
 
 	public Vector3 Scale() { return scale; }
 

@@ -108,7 +108,7 @@ public class FieldPlayer : PlayerBase
 	public PlayerBase PlayerToDefend() { return playerToDefend; }
 	public void SetPlayerToDefend(PlayerBase player)
 	{
-		playerToDefend = player; ;
+		playerToDefend = player;
 	}
 
 	public bool CanDribble()
@@ -132,10 +132,10 @@ public class FieldPlayer : PlayerBase
 			return false;
 		}
 
-		float distToBall = Vector3.Distance(Ball().position, team.OpponentsGoal().Center());
-		float distFutureToBall = Vector3.Distance(futurePosition, team.OpponentsGoal().Center());
+		float ballDistToGoal = Vector3.Distance(Ball().position, team.OpponentsGoal().Center());
+		float futureDistToGoal = Vector3.Distance(futurePosition, team.OpponentsGoal().Center());
 
-		if (distFutureToBall > distToBall)
+		if (futureDistToGoal > ballDistToGoal)
 		{
 			return false;
 		}

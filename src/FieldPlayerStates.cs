@@ -76,18 +76,16 @@ public class FollowPath : StatePlayer
                             break;
                         }
 
-                        int dive = path.i + (path.count - path.i) / hh;
-                        Vector3 potentialTarget = path.Evaluate(dive);
-                        float timeLeft = path.EvaluateLengthLeft(dive) / player.Speed(); //čas v ktorom som tam ja
+                        int targetIndex = path.i + (path.count - path.i) / hh;
+                        Vector3 potentialTarget = path.Evaluate(targetIndex);
+                        float timeLeft = path.EvaluateLengthLeft(targetIndex) / player.Speed(); //čas v ktorom som tam ja
 
-                        float ltime = Vector3.Distance(player.Ball().position, potentialTarget);
-                        float stime = ltime / pass.player.properties.MaxPassForce(); //cas v ktorom uz tam bude lopta
+                        float passDistance = Vector3.Distance(player.Ball().position, potentialTarget);
+                        float stime = passDistance / pass.player.properties.MaxPassForce(); //cas v ktorom uz tam bude lopta
 
                         if (!player.Team().IsHuman() && stime > timeLeft || (player.Team().IsHuman() && ControlTriggers.instance.LookAtTrigger(ControlTriggers.Trigger.Smart)))
                         {
-                            Vector3 target = potentialTarget;
-
-                            Kick kick = new Kick(pass.player, player, target, pass.player.properties.MaxPassForce());
+                            Kick kick = new Kick(pass.player, player, potentialTarget, pass.player.properties.MaxPassForce());
                             bool safe = false;
 
                             if (hh == 1 || player.Team().IsHuman())
@@ -99,10 +97,10 @@ public class FollowPath : StatePlayer
                                 safe = player.Team().IsKickSafeFromAllOpponents(kick);
                             }
 
-                            if ((ltime <= player.properties.MaxPassDistance() && safe) || player.Team().IsHuman())
+                            if ((passDistance <= player.properties.MaxPassDistance() && safe) || player.Team().IsHuman())
                             {
                                 pass.startPosition = pass.player.Pos();
-                                pass.endPosition = target;
+                                pass.endPosition = potentialTarget;
 
                                 RequestPass();
                                 return;
@@ -166,7 +164,6 @@ public class FollowPath : StatePlayer
 
                     if (player.GetCurrentAction() is PlayerPath && player.GetNextAction() is PassMark)
                     {
-                        PlayerPath pathMove = (PlayerPath)player.GetCurrentAction();
                         player.GetCurrentAction().SetComplete();
                         player.NextAction();
                     }

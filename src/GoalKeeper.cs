@@ -72,8 +72,8 @@ public class GoalKeeper : PlayerBase
         {
             // The list of every PlayerBase registered through Init is rebuilt every step and
             // passed to the overlap resolver, together with this keeper.
-            var List = new System.Collections.Generic.List<BaseGameEntity>(new AutoList<PlayerBase>().GetAllMembers().ToArray());
-            EntityFunctionTemplates.EnforceNonPenetrationContraint(this, List);
+            var others = new System.Collections.Generic.List<BaseGameEntity>(new AutoList<PlayerBase>().GetAllMembers().ToArray());
+            EntityFunctionTemplates.EnforceNonPenetrationContraint(this, others);
         }
 
         // Mira hacia donde se está moviendo
@@ -118,25 +118,22 @@ public class GoalKeeper : PlayerBase
     //-----------------------------------------------------------------------------
     public Vector3 GetRearInterposeTarget()
     {
-        float xPosTarget = 0.0f;
+        float zPosTarget = 0.0f;
         // The posts can lie in either order along z, so the smaller z becomes the lower clamp
         // bound. Example: posts at z -3 and 3, ball at z 10 gives 3, and ball at z 1 gives 1.
         if (Team().HomeGoal().rightPost.position.z < Team().HomeGoal().leftPost.position.z)
         {
-            xPosTarget = Mathf.Clamp(Pitch().Ball().position.z, Team().HomeGoal().rightPost.position.z,
+            zPosTarget = Mathf.Clamp(Pitch().Ball().position.z, Team().HomeGoal().rightPost.position.z,
                                                                 Team().HomeGoal().leftPost.position.z);
         }
         else
         {
-            xPosTarget = Mathf.Clamp(Pitch().Ball().position.z, Team().HomeGoal().leftPost.position.z,
+            zPosTarget = Mathf.Clamp(Pitch().Ball().position.z, Team().HomeGoal().leftPost.position.z,
                                                                 Team().HomeGoal().rightPost.position.z);
         }
 
-        // The x comes from the goal center and y is 0. The clamped ball z becomes the point's z,
-        // despite the variable name xPosTarget.
-        Vector3 MiddleOfTheGoalPoint = new Vector3(Team().HomeGoal().Center().x, 0, xPosTarget);
-
-        return MiddleOfTheGoalPoint;
+        // The x comes from the goal center and y is 0. The clamped ball z becomes the point's z.
+        return new Vector3(Team().HomeGoal().Center().x, 0, zPosTarget);
     }
 
     public Vector3 LookAt()

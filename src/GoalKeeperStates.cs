@@ -181,8 +181,6 @@ public class KeeperJump : GlobalKeeperState
         player.Steering().SeparationOff();
         player.Steering().ArriveOn();
 
-        Vector3 ballVelocity = player.Ball().Velocity();
-        float time = player.Ball().TimeToReachGoal(player.Team().HomeGoal());
         bool net;
         Vector2 future = player.Ball().GoalHitPoint(player.Team().HomeGoal(), out net);
         Vector3 target = new Vector3(future.x, 2f, future.y);

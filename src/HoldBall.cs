@@ -27,12 +27,12 @@ public class HoldBall : GlobalFieldPlayerState
         {
             return;
         }
-        float weight = 10.0f;
+        float avoidRadius = 10.0f;
         Vector3 goalTarget = player.Team().HomeGoal().Facing() * 5.0f;
         if (player.Team().Opponents() != null)
         {
             List<PlayerBase> opponents = player.Team().Opponents().Players();
-            DebugExtension.DebugWireSphere(player.Pos(), weight, 0f, true);
+            DebugExtension.DebugWireSphere(player.Pos(), avoidRadius, 0f, true);
 
             List<Vector3> locations = new List<Vector3>();
             for (int i = 0; i < opponents.Count; i++)
@@ -53,12 +53,12 @@ public class HoldBall : GlobalFieldPlayerState
                 Vector3 vector = player.Pos() - locations[i];
 
                 float distance = vector.magnitude;
-                if (distance > weight)
+                if (distance > avoidRadius)
                 {
                     continue;
                 }
                 vector.Normalize();
-                float force = Mathf.Lerp(10f, 5f, distance / weight);
+                float force = Mathf.Lerp(10f, 5f, distance / avoidRadius);
                 vector *= force;
 
                 goalTarget += vector;

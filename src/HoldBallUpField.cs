@@ -33,10 +33,10 @@ public class HoldBallUpField : GlobalFieldPlayerState
         }
 
         Vector3 goalTarget = player.Team().GetShootingSpot(player);
-		float weight = 10.0f;
+		float avoidRadius = 10.0f;
 		if (player.Team().Opponents() != null) {
 			List<PlayerBase> opponents = player.Team ().Opponents ().Players ();
-			DebugExtension.DebugWireSphere (player.Pos (), weight, 0f, true);
+			DebugExtension.DebugWireSphere (player.Pos (), avoidRadius, 0f, true);
 
 			List<Vector3> locations = new List<Vector3> ();
 			for (int i = 0; i < opponents.Count; i++) {
@@ -53,11 +53,11 @@ public class HoldBallUpField : GlobalFieldPlayerState
 				Vector3 vector = player.Pos () - locations[i];
 
 				float distance = vector.magnitude;
-				if (distance > weight) {
+				if (distance > avoidRadius) {
 					continue;
 				}
 				vector.Normalize ();
-				float force = Mathf.Lerp (10f, 5f, distance / weight);
+				float force = Mathf.Lerp (10f, 5f, distance / avoidRadius);
 				vector *= force;
 
 				goalTarget += vector;

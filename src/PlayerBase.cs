@@ -132,8 +132,8 @@ public abstract class PlayerBase : MovingEntity
         // Guarding means some queued DefenceInstruction names the opponent as player1 or player2.
         return properties.actions.Any(pa =>
         {
-            DefenceInstruction defance = pa as DefenceInstruction;
-            return defance != null && (defance.player1 == opponentPlayer || defance.player2 == opponentPlayer);
+            DefenceInstruction instruction = pa as DefenceInstruction;
+            return instruction != null && (instruction.player1 == opponentPlayer || instruction.player2 == opponentPlayer);
         });
     }
 
@@ -675,9 +675,7 @@ public abstract class PlayerBase : MovingEntity
     /// <returns>Devuelve el diccionario</returns>
     public override Dictionary<string, object> ToDict()
     {
-        Dictionary<string, object> dict = base.ToDict();
-
-        return dict;
+        return base.ToDict();
     }
 
     /// <summary>

@@ -40,9 +40,9 @@ public class SupportAttacker : GlobalFieldPlayerState
             player.Steering().ArriveOn();
         }
 
-        Kick safePass = player.Team().CanShoot(player.Pos(), StateSoccer.Prm.MaxShootingForce);
+        Kick shot = player.Team().CanShoot(player.Pos(), StateSoccer.Prm.MaxShootingForce);
 
-        if (safePass != null && safePass.safe)
+        if (shot != null && shot.safe)
         {
             player.Team().RequestPass(fieldPlayer, player.Pos());
         }
@@ -67,8 +67,8 @@ public class SupportAttacker : GlobalFieldPlayerState
             float timeBallToPoint = distToControllerDest / player.Team().ControllingPlayer().properties.MaxPassForce();
             float distOpponentToPoint = float.MaxValue;
             if (player.Team().Opponents() != null) {
-                PlayerBase opponentTaget = player.Team().Opponents().GetClosestPlayerToPosition(player.Steering().Target());
-                distOpponentToPoint = Vector3.Distance(opponentTaget.Pos(), player.Steering().Target());
+                PlayerBase closestOpponent = player.Team().Opponents().GetClosestPlayerToPosition(player.Steering().Target());
+                distOpponentToPoint = Vector3.Distance(closestOpponent.Pos(), player.Steering().Target());
             }
 
 
