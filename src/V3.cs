@@ -5,7 +5,6 @@
  * (GetVerticalVector) and a part across it (GetHorizontalVector). They solve projectile equations
  * on those two axes and recombine the results into one launch vector.
  */
-using System;
 using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
