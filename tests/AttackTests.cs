@@ -55,7 +55,7 @@ public class AttackTests
 		{
 			if (Pitch.Paused())
 			{
-				run.Do(Engine.Objects().Any(g => g.activeInHierarchy && g.name == "AttackPanel") ? "click Done" : "click DefenceDone");
+				run.EndBreak();
 			}
 			run.Do("wait 0.5");
 		}

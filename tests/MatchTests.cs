@@ -54,7 +54,7 @@ public class MatchTests
 			{
 				if (Pitch.Paused())
 				{
-					run.Do(Engine.Objects().Any(g => g.activeInHierarchy && g.name == "Done") ? "click Done" : "click DefenceDone");
+					run.EndBreak();
 				}
 				run.Do("wait 0.2");
 				if (Vector3.Distance(ballAt, Pitch.Ball().position) > 0.3f || holder != Pitch.Ball().PlayerPossession())

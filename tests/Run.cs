@@ -48,6 +48,12 @@ public sealed class Run : IDisposable
 		}
 	}
 
+	/// <summary>Ends a tactic break as a user does: Done on the attack panel, else the defence's Done.</summary>
+	public void EndBreak()
+	{
+		Do(Engine.Objects().Any(g => g.activeInHierarchy && g.name == "Done") ? "click Done" : "click DefenceDone");
+	}
+
 	public static T Find<T>(string name) where T : Component
 	{
 		return Engine.Objects().Where(g => g.activeInHierarchy && g.name == name).Select(g => g.GetComponent<T>()).First(c => c != null);
